@@ -16,7 +16,8 @@ public static class InputManager
     }
 
     /// <summary>
-    /// This is not a MonoBehaviour, so Unity never calls it. It must be called by hand each frame.
+    /// This is not a MonoBehaviour, so Unity never calls it; Sampiyonozellıkler.Update calls it
+    /// each frame.
     /// </summary>
     public static void Update()
     {
@@ -97,6 +98,11 @@ public class Sampiyonozellıkler : MonoBehaviour
         InputManager.AssignButtonToAbility(KeyCode.W, UseAbility2);
         InputManager.AssignButtonToAbility(KeyCode.E, UseAbility3);
         InputManager.AssignButtonToAbility(KeyCode.R, UseUltimate);
+    }
+
+    void Update()
+    {
+        InputManager.Update();
     }
 
     public void UseAbility1()

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-internal class Dropdown
+internal class Dropdown : MonoBehaviour
 {
     internal int value = 1;
 }

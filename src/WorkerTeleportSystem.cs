@@ -1,0 +1,71 @@
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>
+/// Olric's power: brings the worker to a point near the hero. Initialize takes the scene's worker,
+/// or makes one from the prefab when the scene has none.
+/// </summary>
+public class WorkerTeleportSystem : MonoBehaviour
+{
+    private GameObject worker; // Işınlanacak worker
+
+    public void Initialize(GameObject workerPrefab)
+    {
+        WorkerController sceneWorker = FindObjectOfType<WorkerController>();
+
+        if (sceneWorker != null)
+        {
+            worker = sceneWorker.gameObject;
+        }
+        else if (workerPrefab != null)
+        {
+            worker = Instantiate(workerPrefab);
+            Debug.Log("Sahnede worker yok, prefab'dan oluşturuldu: " + worker.name);
+        }
+        else
+        {
+            Debug.LogWarning("Worker prefab atanmamış!");
+        }
+    }
+
+    /// <summary>
+    /// A worker that was never taken, or was destroyed, is taken again first.
+    /// </summary>
+    public void TeleportWorker(GameObject workerPrefab, Vector3 destination)
+    {
+        if (worker == null)
+        {
+            Initialize(workerPrefab);
+        }
+
+        if (worker == null) return;
+
+        NavMeshAgent agent = worker.GetComponent<NavMeshAgent>();
+        CharacterController characterController = worker.GetComponent<CharacterController>();
+
+        // An enabled CharacterController would override the new position, so it is off during the
+        // move.
+        if (characterController != null)
+        {
+            characterController.enabled = false;
+        }
+
+        // Warp fails off the NavMesh; the position is then set directly.
+        if (agent == null || !agent.Warp(destination))
+        {
+            worker.transform.position = destination;
+        }
+
+        if (characterController != null)
+        {
+            characterController.enabled = true;
+        }
+
+        if (AudioManager.Instance != null)
+        {
+            AudioManager.Instance.PlaySound(AudioManager.Instance.teleportSound, destination);
+        }
+
+        Debug.Log("Worker ışınlandı: " + destination);
+    }
+}

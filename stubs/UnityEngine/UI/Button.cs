@@ -1,0 +1,113 @@
+// Stand-in for the engine's UI (UnityEngine.UI): a button with click listeners, including the editor's persistent ones.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.UI
+{
+    public class Button : Behaviour
+    {
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
+        // Host click: reaches the button only when it is shown and can be pressed.
+        public bool Click()
+        {
+            if (!gameObject.activeInHierarchy || !enabled || !m_Interactable) return false;
+            m_OnClick.Invoke();
+            return true;
+        }
+
+        // The clone's persistent calls were copied with their targets remapped; the loose argument is carried over here.
+        internal override void CopyFrom(Component src, Func<object, object> remap)
+        {
+            var from = ((Button)src).m_OnClick.persistent;
+            var to = m_OnClick.persistent;
+            for (int i = 0; i < from.Count && i < to.Count; i++) to[i].argument = remap(from[i].argument);
+        }
+
+        [Serializable]
+        public class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+            public object argument;
+        }
+
+        [Serializable]
+        public class ButtonClickedEvent
+        {
+            [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+            [NonSerialized] private List<Action> runtimeCalls = new List<Action>();
+            internal List<PersistentCall> persistent => m_PersistentCalls;
+
+            public void AddListener(Action call) => runtimeCalls.Add(call);
+            public void RemoveListener(Action call) => runtimeCalls.Remove(call);
+            public void RemoveAllListeners() => runtimeCalls.Clear();
+
+            // What the editor sets up in a scene: target object, method name, optional argument.
+            public void AddPersistentListener(Object target, string methodName, object argument = null)
+            {
+                m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+            }
+
+            public void Invoke()
+            {
+                foreach (var call in m_PersistentCalls.ToArray()) InvokePersistent(call);
+                foreach (var call in runtimeCalls.ToArray()) call();
+            }
+
+            private static void InvokePersistent(PersistentCall call)
+            {
+                if (call.target == null || string.IsNullOrEmpty(call.methodName)) return;
+                object receiver = call.target;
+                MethodInfo method = FindMethod(receiver.GetType(), call.methodName, call.argument);
+                if (method == null && call.target is GameObject go)
+                {
+                    foreach (var c in go.GetComponents<Component>())
+                    {
+                        method = FindMethod(c.GetType(), call.methodName, call.argument);
+                        if (method != null) { receiver = c; break; }
+                    }
+                }
+                if (method == null)
+                {
+                    Debug.LogWarning("Missing method " + call.methodName + " on " + call.target.name);
+                    return;
+                }
+                var ps = method.GetParameters();
+                object[] args = ps.Length == 0 ? null : new[] { Convert(call.argument, ps[0].ParameterType) };
+                try { method.Invoke(receiver, args); }
+                catch (TargetInvocationException e) when (e.InnerException != null)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+            }
+
+            private static MethodInfo FindMethod(Type type, string name, object argument)
+            {
+                MethodInfo none = null;
+                foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    if (m.Name != name) continue;
+                    int n = m.GetParameters().Length;
+                    if (n == 1 && argument != null) return m;
+                    if (n == 0) none = m;
+                    if (n == 1 && none == null && argument == null) none = m;
+                }
+                return none;
+            }
+
+            private static object Convert(object value, Type type)
+            {
+                if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+                if (type.IsInstanceOfType(value)) return value;
+                if (type.IsEnum) return Enum.ToObject(type, value);
+                return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+        }
+    }
+}
