@@ -108,8 +108,8 @@ public class Host
             case "ui": Need(a, 1, "ui OBJECT"); Ui(Rest(line, 1)); break;
             case "send": Need(a, 2, "send OBJECT METHOD [ARG]"); Send(a[0], a[1], a.Length > 2 ? Rest(line, 3) : null); break;
             case "show": Need(a, 1, "show OBJECT"); Show(Find(Rest(line, 1))); break;
-            case "screen": Screen(); break;
-            case "list": List(); break;
+            case "screen": ShowScreen(); break;
+            case "list": ListObjects(); break;
             case "quit":
                 Application.Quit();
                 if (!Engine.QuitRequested) Print("[Quit] the game quit");
@@ -152,12 +152,17 @@ public class Host
         throw new HostError("unknown key '" + s + "'");
     }
 
+    // "NAME#n" picks the n-th object of that name or path (clones made by the game share one name).
     static GameObject Find(string name)
     {
-        var go = Engine.Find(name);
+        int n = 1, hash = name.LastIndexOf('#');
+        string key = hash > 0 && int.TryParse(name.Substring(hash + 1), out n) ? name.Substring(0, hash) : name;
+        var go = n == 1 ? Engine.Find(key) : Engine.LiveObjects().Where(g => PathOf(g).EndsWith("/" + key)).Skip(n - 1).FirstOrDefault();
         if (go == null) throw new HostError("no object '" + name + "'");
         return go;
     }
+
+    static string PathOf(GameObject go) => go.transform.parent == null ? "/" + go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 
     // ---- pointer and UI ----
 
@@ -195,26 +200,40 @@ public class Host
         if (button == null) throw new HostError(go.name + " has no Button");
         if (!go.activeInHierarchy) { Print("ui " + go.name + ": ignored (hidden)"); return; }
         if (!button.interactable) { Print("ui " + go.name + ": ignored (not interactable)"); return; }
-        // The pointer stays on the button for the click's down frame and up frame.
+        // The pointer stays on the button for the click's down frame and up frame; the button fires on release.
         Input.PointerOverUI = true;
         Input.SetMouseButton(0, true);
-        button.Click();
         Engine.Step();
         Input.SetMouseButton(0, false);
+        button.Click();
         Engine.Step();
         Input.PointerOverUI = false;
     }
 
     void Send(string name, string method, string arg)
     {
+        // A scene asset (an inventory, a mission...) has no SendMessage: its method is called with each argument.
+        if (Engine.Find(name) == null && Build.Assets.TryGetValue(name, out var target))
+        {
+            var args = arg == null ? new object[0] : arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Value).ToArray();
+            var m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m == null) throw new HostError(name + " has no method " + method + " with " + args.Length + " argument(s)");
+            var result = m.Invoke(target, args);
+            if (m.ReturnType != typeof(void)) Print(name + "." + method + " returned " + result);
+            return;
+        }
         var go = Find(name);
-        if (arg == null) { go.SendMessage(method); return; }
-        object value;
-        if (int.TryParse(arg, NumberStyles.Integer, Inv, out var i)) value = i;
-        else if (float.TryParse(arg, NumberStyles.Float, Inv, out var f)) value = f;
-        else if (Build.Assets.TryGetValue(arg, out var asset)) value = asset;
-        else value = arg;
-        go.SendMessage(method, value);
+        if (arg == null) go.SendMessage(method);
+        else go.SendMessage(method, Value(arg));
+    }
+
+    static object Value(string arg)
+    {
+        if (arg.Length > 1 && arg[0] == '"' && arg[arg.Length - 1] == '"') return arg.Substring(1, arg.Length - 2);
+        if (int.TryParse(arg, NumberStyles.Integer, Inv, out var i)) return i;
+        if (float.TryParse(arg, NumberStyles.Float, Inv, out var f)) return f;
+        if (Build.Assets.TryGetValue(arg, out var asset)) return asset;
+        return arg;
     }
 
     // ---- show, screen, list ----
@@ -326,7 +345,7 @@ public class Host
     static string F(float f) { return Math.Round(f, 2).ToString(Inv); }
     static string V(Vector3 v) { return "(" + F(v.x) + ", " + F(v.y) + ", " + F(v.z) + ")"; }
 
-    void Screen()
+    void ShowScreen()
     {
         int n = 0;
         foreach (var go in Engine.LiveObjects().Where(g => g.activeInHierarchy).ToList())
@@ -340,10 +359,11 @@ public class Host
                 if (s != null) { Print("  " + go.name + ": " + s); n++; }
             }
         foreach (var label in Engine.GuiLabels) { Print("  [GUI] " + label); n++; }
+        if (RenderSettings.skybox != null) { Print("  [Skybox] " + RenderSettings.skybox.name); n++; }
         if (n == 0) Print("  (nothing on screen)");
     }
 
-    void List()
+    void ListObjects()
     {
         var all = Engine.LiveObjects().ToList();
         foreach (var go in all.Where(g => g.transform.parent == null)) ListTree(go.transform, 0);

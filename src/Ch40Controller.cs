@@ -576,7 +576,7 @@ public class Ch40Controller : MonoBehaviour
                 Debug.Log("Seviye " + currentLevel + " oldu!"); // Console log
                 
                 // Kilic Hasari
-                Sword sword = swordHolder.GetComponentInChildren<Sword>(); 
+                Sword sword = swordHolder.GetComponentInChildren<Sword>(true); 
                 if (sword != null)
                 {
                     sword.IncreaseBaseDamage(5); // Her level atlandi�nda 5 point ekleniyor

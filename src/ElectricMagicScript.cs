@@ -49,7 +49,9 @@ public class ElectricMagicScript : MonoBehaviour
         {
             // The wait comes before the damage, so the first hit lands one interval after entry.
             yield return new WaitForSeconds(damageInterval);
-            spider.TakeDamageSpider(damageAmount);
+            // Checked again after the wait, so a target that left meanwhile takes no further hit.
+            if (isDamaging && spider != null)
+                spider.TakeDamageSpider(damageAmount);
         }
     }
 }

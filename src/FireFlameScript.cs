@@ -64,7 +64,9 @@ public class FireFlameScript : MonoBehaviour
         while (isDamaging == true && spider != null)
         {
             yield return new WaitForSeconds(damageInterval);
-            spider.TakeDamageSpider(fireDamage);
+            // Checked again after the wait, so a target that left meanwhile takes no further hit.
+            if (isDamaging == true && spider != null)
+                spider.TakeDamageSpider(fireDamage);
         }
     }
 }

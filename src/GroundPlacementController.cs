@@ -69,8 +69,10 @@ public class GroundPlacementController : MonoBehaviour
 
         if (currentPlaceableObject != null)
         {
-            CacheOriginalMaterials(currentPlaceableObject);
+            // Activated first: an inactive preview's renderers are not found, and UpdatePreviewMaterial
+            // reads the cache for every active renderer.
             currentPlaceableObject.SetActive(true);
+            CacheOriginalMaterials(currentPlaceableObject);
         }
         else
         {

@@ -50,7 +50,9 @@ public class RainMagicScript : MonoBehaviour
         while (isDamaging && spider != null)
         {
             yield return new WaitForSeconds(damageInterval);
-            spider.TakeDamageSpider(damageAmount); // Hedefe belirlene damage verilmesi
+            // Checked again after the wait, so a target that left meanwhile takes no further hit.
+            if (isDamaging && spider != null)
+                spider.TakeDamageSpider(damageAmount); // Hedefe belirlene damage verilmesi
         }
     }
 }

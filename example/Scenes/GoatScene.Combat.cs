@@ -9,7 +9,7 @@ using static Build;
 /// spells wake, the spider nest with its damage numbers and XP orbs, the mutant and the hero's gun.
 /// Layout (behind the camera, out of the screen's way): sprinting S for 2 s brings the hero to the spell site
 /// (gems and dry branches in reach of the spells cast southwards); the nest is far south at z = -75 (waves start
-/// within 25, recall past 50); the mutant stands south-east at (25, 0, -25) (walk S+D).
+/// within 25, recall past 50); the mutant stands south-east at (25, 0, -25) (sprint S to its row, then D).
 /// </summary>
 public static partial class GoatScene
 {
@@ -135,6 +135,7 @@ public static partial class GoatScene
         SpiderNest.detectionDistance = 25f;
         SpiderNest.despawnDistance = 50f;
         SpiderNest.poolSize = 10;
+        SpiderNest.longBreakTime = 10f;
     }
 
     /// <summary>The mutant with its clips (attack events on the attack clips) and its damage layer, which
@@ -186,18 +187,6 @@ public static partial class GoatScene
         bullets.bulletFireRates = new[] { 0.1f, 0.08f, 0.05f };
         Gun.bulletScriptable = bullets;
 
-        // The worker is built after this part (BuildWorker); its reference is set once the scene is built,
-        // before the first frame's Update.
-        Engine.BeforeUpdate -= CombatLinkWorker;
-        Engine.BeforeUpdate += CombatLinkWorker;
-    }
-
-    static void CombatLinkWorker()
-    {
-        Engine.BeforeUpdate -= CombatLinkWorker;
-        if (Gun == null) return;
-        Gun.workerController = Object.FindObjectOfType<WorkerController>();
-        // Without a worker in the scene the gun's Update cannot run, so the gun stays off.
-        if (Gun.workerController == null) Gun.enabled = false;
+        Gun.workerController = WorkerControl;
     }
 }

@@ -36,14 +36,11 @@ public static partial class GoatScene
         // Resource inventory asset: one slot each for Farm, Gold and Sack (the editor's fixed three).
         ResourceInventory = So<SCInventory1>("SCInventory1");
         foreach (var n in new[] { "Farm", "Gold", "Sack" })
-            ResourceInventory.slotDataList.Add(new SCInventory1.SlotData { item = Items[n], itemIcon = Items[n].itemIcon });
+            ResourceInventory.slotDataList.Add(new SCInventory1.SlotData { item = Items[n] });
         // Second inventory asset: eight slots, the first two set up for roses and keys.
         SecondInventory = So<SCInventory2>("SCInventory2");
         for (int i = 0; i < 8; i++)
-        {
-            var item = i == 0 ? Items["Rose"] : i == 1 ? Items["Key"] : null;
-            SecondInventory.slotDataList2.Add(new SCInventory2.SlotData2 { item = item, itemIcon = item ? item.itemIcon : null });
-        }
+            SecondInventory.slotDataList2.Add(new SCInventory2.SlotData2 { item = i == 0 ? Items["Rose"] : i == 1 ? Items["Key"] : null });
 
         // Slot inventory: manager, database, panel (closed) with its slots' parent, toggle button.
         var manager = Obj("InventoryManager");

@@ -46,9 +46,9 @@ public static partial class GoatScene
         BuildEffects();
 
         BuildInventory();
+        BuildWorker();
         BuildCombat();
         BuildWorld();
-        BuildWorker();
         BuildDressing();
     }
 
@@ -68,18 +68,21 @@ public static partial class GoatScene
         Audio.spiderBiteClip = Clip("SpiderBite", 0.8f);
     }
 
+    /// <summary>Hero clips: jump, death and crouch on the base layer, the swing on the sword layer (heard only while
+    /// the sword is held), the five spells on the wizard layer; each clip's events are the calls the scripts expect.</summary>
     static RuntimeAnimatorController HeroAnimatorController()
     {
         var c = Controller("Ch40", "HandEmpty Layer", "Sword Layer", "Wizard Layer");
+        int sword = c.layers.IndexOf("Sword Layer"), wizard = c.layers.IndexOf("Wizard Layer");
         Anim(c, "Jump", 0.6f, "Jump");
         Anim(c, "Die", 2f, "Die");
         Anim(c, "Crouch", 1f, "Crouch", true, (0.3f, "OnCrouchAnimationEvent"));
-        Anim(c, "SwordAttack", 1f, "isSwordAttack", true, (0.5f, "OnSwordAttackAnimationEvent"));
-        Anim(c, "RockMagic", 2f, "isRockMagic", false, (1f, "OnRockAnimationEvent"), (1.9f, "RockAnimationFinished"));
-        Anim(c, "FireMagic", 2f, "isFireMagic", false, (1f, "OnFireAnimationEvent"), (1.9f, "FireAnimationFinished"));
-        Anim(c, "RainMagic", 2f, "isRainMagic", false, (1f, "OnRainAnimationEvent"), (1.9f, "RainAnimationFinished"));
-        Anim(c, "ElectricMagic", 2f, "isElectricMagic", false, (1f, "OnElectricAnimationEvent"), (1.9f, "ElectricAnimationFinished"));
-        Anim(c, "Firing", 1f, "isFiring", false, (0.5f, "OnFiringAnimationEvent"), (0.9f, "FiringAnimationFinished"));
+        Anim(c, "SwordAttack", 1f, "isSwordAttack", true, (0.5f, "OnSwordAttackAnimationEvent")).layer = sword;
+        Anim(c, "RockMagic", 2f, "isRockMagic", false, (1f, "OnRockAnimationEvent"), (1.9f, "RockAnimationFinished")).layer = wizard;
+        Anim(c, "FireMagic", 2f, "isFireMagic", false, (1f, "OnFireAnimationEvent"), (1.9f, "FireAnimationFinished")).layer = wizard;
+        Anim(c, "RainMagic", 2f, "isRainMagic", false, (1f, "OnRainAnimationEvent"), (1.9f, "RainAnimationFinished")).layer = wizard;
+        Anim(c, "ElectricMagic", 2f, "isElectricMagic", false, (1f, "OnElectricAnimationEvent"), (1.9f, "ElectricAnimationFinished")).layer = wizard;
+        Anim(c, "Firing", 1f, "isFiring", false, (0.5f, "OnFiringAnimationEvent"), (0.9f, "FiringAnimationFinished")).layer = wizard;
         return c;
     }
 
@@ -92,11 +95,11 @@ public static partial class GoatScene
         HeroMover = Hero.AddComponent<ThirdPersonController>();
         var source = Source(Hero);
 
-        // Weapons: the sword's trigger reaches in front of the hero.
-        SwordHolder = Obj("SwordHolder", Hero, new Vector3(0.4f, 1f, 0.5f));
+        // Weapons: the sword's trigger sweeps the 2 m in front of the hero, from knee to head height.
+        SwordHolder = Obj("SwordHolder", Hero, new Vector3(0, 1f, 0.3f));
         var blade = Obj("Sword", SwordHolder);
         blade.tag = "Sword";
-        Box(blade, new Vector3(0.4f, 0.4f, 2f), new Vector3(0, 0, 1f), true);
+        Box(blade, new Vector3(1f, 1.4f, 2f), new Vector3(0, 0, 1f), true);
         blade.AddComponent<Sword>();
         StaffHolder = Obj("StaffHolder", Hero, new Vector3(-0.4f, 1f, 0.5f));
         Obj("MagicStaff", StaffHolder);
@@ -215,16 +218,18 @@ public static partial class GoatScene
         Astronot.AddComponent<AstronotController>();
     }
 
+    /// <summary>North of the hero, out of its 15 m reach until the hero walks W for about 3 s; then it chases,
+    /// bites (AttackSpider on its attack clip) and can be hit by the sword.</summary>
     static void BuildDarkSpider()
     {
-        DarkSpiderObject = Obj("DarkSpider", null, new Vector3(4, 0.5f, 8));
+        DarkSpiderObject = Obj("DarkSpider", null, new Vector3(0, 0.5f, 20));
         DarkSpiderObject.tag = "Spider";
         Box(DarkSpiderObject, new Vector3(1.2f, 0.8f, 1.2f));
         var body = DarkSpiderObject.AddComponent<Rigidbody>();
         body.useGravity = false;
-        var c = Controller("DarkSpider");
+        var c = Controller("DarkSpider", "Attack Layer");
         Anim(c, "DarkSpiderWalk", 1f, "isWalking", true);
-        Anim(c, "DarkSpiderAttack", 1f, "isAttacking", true, (0.5f, "AttackSpider"));
+        Anim(c, "DarkSpiderAttack", 1f, "isAttacking", true, (0.5f, "AttackSpider")).layer = 1;
         Anim(c, "DarkSpiderDie", 1f, "isDeadSpider");
         AnimatorOn(DarkSpiderObject, c);
         var spider = DarkSpiderObject.AddComponent<DarkSpider>();

@@ -140,9 +140,12 @@ namespace UnityEngine
         }
 
         private bool BoolOn(string parameter) =>
-            parameter != null && parameters.TryGetValue(parameter, out Param p) && !p.trigger && p.b;
+            parameter != null && parameters.TryGetValue(parameter, out Param p) && !p.trigger && On(p);
 
-        // Starts the clips whose parameter fired since the last look, and stops looping clips whose bool went false.
+        // A bool is on while true, a float (such as a walk's Speed) while above zero.
+        private static bool On(Param p) => p.b || p.f > 0f;
+
+        // Starts the clips whose parameter fired since the last look, and stops looping clips whose parameter went off.
         private void Evaluate()
         {
             if (m_Controller == null) return;
@@ -158,12 +161,12 @@ namespace UnityEngine
                 else
                 {
                     seen.TryGetValue(clip.parameter, out bool was);
-                    if (p.b && !was) playing[clip.layer] = new Playing { clip = clip };
-                    else if (!p.b && clip.loop && cur != null && cur.clip == clip) playing.Remove(clip.layer);
+                    if (On(p) && !was) playing[clip.layer] = new Playing { clip = clip };
+                    else if (!On(p) && clip.loop && cur != null && cur.clip == clip) playing.Remove(clip.layer);
                 }
             }
             foreach (Param p in consumed) p.b = false;
-            foreach (var kv in parameters) if (!kv.Value.trigger) seen[kv.Key] = kv.Value.b;
+            foreach (var kv in parameters) if (!kv.Value.trigger) seen[kv.Key] = On(kv.Value);
         }
 
         private void Advance(float dt)

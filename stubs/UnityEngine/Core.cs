@@ -247,6 +247,8 @@ namespace UnityEngine
         internal virtual void EngineFixedUpdate() { }
         internal virtual void OnEngineDestroy() { }
         internal virtual void CopyFrom(Component src, Func<object, object> remap) { }
+        Engine.TypeHooks hooksField;
+        internal Engine.TypeHooks Hooks => hooksField ?? (hooksField = Engine.HooksFor(GetType()));
         internal bool IsLive => !isDestroyed && go.activeInHierarchy && EngineEnabled && !go.IsTemplate;
     }
 
@@ -268,7 +270,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
         public bool IsInvoking() => Engine.IsInvoking(this, null);

@@ -230,7 +230,30 @@ namespace UnityEngine
         static void Broadcast(List<MonoBehaviour> list, string name)
         {
             foreach (var mb in list)
+            {
+                if (!mb.Hooks.Has(name)) continue;
                 if (mb.started && mb.onState && mb.IsLive) Message(mb, name, null, false);
+            }
+        }
+
+        // Per-type facts looked up once: which frame messages a script has, which engine hooks a stand-in overrides.
+        internal sealed class TypeHooks
+        {
+            readonly HashSet<string> has = new HashSet<string>();
+            internal readonly bool engineUpdate, engineFixedUpdate;
+            internal TypeHooks(Type t)
+            {
+                foreach (var n in new[] { "FixedUpdate", "Update", "LateUpdate", "OnGUI" }) if (NoArg(t, n) != null) has.Add(n);
+                engineUpdate = t.GetMethod("EngineUpdate", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Component);
+                engineFixedUpdate = t.GetMethod("EngineFixedUpdate", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Component);
+            }
+            internal bool Has(string name) => has.Contains(name);
+        }
+        static readonly Dictionary<Type, TypeHooks> hooks = new Dictionary<Type, TypeHooks>();
+        internal static TypeHooks HooksFor(Type t)
+        {
+            if (!hooks.TryGetValue(t, out var h)) hooks[t] = h = new TypeHooks(t);
+            return h;
         }
 
         static List<MonoBehaviour> LiveBehaviours()
@@ -253,15 +276,6 @@ namespace UnityEngine
                 foreach (var c in g.components) if (!c.isDestroyed && c.EngineEnabled) list.Add(c);
             }
             return list;
-        }
-
-        static readonly Dictionary<(Type, string), bool> overrides = new Dictionary<(Type, string), bool>();
-        static bool Overrides(Component c, string hook)
-        {
-            var key = (c.GetType(), hook);
-            if (!overrides.TryGetValue(key, out bool yes))
-                overrides[key] = yes = c.GetType().GetMethod(hook, BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Component);
-            return yes;
         }
 
         static void RunStarts()
@@ -293,7 +307,7 @@ namespace UnityEngine
                     fixedAccumulator -= Time.fixedDeltaTime;
                     Time.deltaTime = Time.fixedDeltaTime;
                     Broadcast(LiveBehaviours(), "FixedUpdate");
-                    foreach (var c in LiveComponents()) if (Overrides(c, "EngineFixedUpdate") && c.IsLive) Guard(c.EngineFixedUpdate);
+                    foreach (var c in LiveComponents()) if (c.Hooks.engineFixedUpdate && c.IsLive) Guard(c.EngineFixedUpdate);
                     AfterFixedStep?.Invoke();
                     Time.deltaTime = dt;
                 }
@@ -303,7 +317,7 @@ namespace UnityEngine
                 Broadcast(LiveBehaviours(), "Update");
                 ResumeCoroutines(false);
                 RunInvokes();
-                foreach (var c in LiveComponents()) if (Overrides(c, "EngineUpdate") && c.IsLive) Guard(c.EngineUpdate);
+                foreach (var c in LiveComponents()) if (c.Hooks.engineUpdate && c.IsLive) Guard(c.EngineUpdate);
                 AfterUpdate?.Invoke();
                 Broadcast(LiveBehaviours(), "LateUpdate");
 
@@ -464,7 +478,7 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
-                if (y is WaitForSeconds w) co.resumeAt = Time.timeD + w.seconds;
+                if (y is WaitForSeconds w) { co.resumeAt = Time.timeD + w.seconds; co.resumeFrame = Time.frameCount + 1; }
                 else if (y is WaitForEndOfFrame) co.endOfFrame = true;
                 else if (y is Coroutine other) co.waitFor = other;
                 else if (y is AsyncOperation op) co.waitOp = op;
@@ -483,7 +497,7 @@ namespace UnityEngine
                 bool ready = co.endOfFrame
                     || (co.waitFor != null ? co.waitFor.done
                     : co.waitOp != null ? co.waitOp.isDone
-                    : co.resumeAt >= 0 ? Time.timeD >= co.resumeAt - 1e-6
+                    : co.resumeAt >= 0 ? Time.timeD >= co.resumeAt - 1e-6 && Time.frameCount >= co.resumeFrame
                     : Time.frameCount >= co.resumeFrame);
                 if (ready) Advance(co);
             }
@@ -491,10 +505,10 @@ namespace UnityEngine
         }
 
         // ---- invokes ----
-        class InvokeEntry { public MonoBehaviour mb; public string name; public double at; public float repeat; }
+        class InvokeEntry { public MonoBehaviour mb; public string name; public double at; public int frame; }
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float t, float repeat) =>
-            invokes.Add(new InvokeEntry { mb = mb, name = name, at = Time.timeD + Math.Max(0f, t), repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour mb, string name, float t) =>
+            invokes.Add(new InvokeEntry { mb = mb, name = name, at = Time.timeD + Math.Max(0f, t), frame = Time.frameCount });
         internal static void CancelInvoke(MonoBehaviour mb, string name) => invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name));
         internal static bool IsInvoking(MonoBehaviour mb, string name) => invokes.Exists(i => i.mb == (object)mb && (name == null || i.name == name));
 
@@ -502,8 +516,8 @@ namespace UnityEngine
         {
             foreach (var inv in invokes.ToArray())
             {
-                if (!invokes.Contains(inv) || Time.timeD < inv.at - 1e-6) continue;
-                if (inv.repeat > 0) inv.at += inv.repeat; else invokes.Remove(inv);
+                if (!invokes.Contains(inv) || Time.timeD < inv.at - 1e-6 || Time.frameCount <= inv.frame) continue;
+                invokes.Remove(inv);
                 if (!inv.mb.isDestroyed) Message(inv.mb, inv.name, null, false);
             }
         }

@@ -386,7 +386,25 @@ namespace UnityEngine
             if (hooked) return;
             hooked = true;
             Engine.AfterFixedStep += StepTriggers;
-            Engine.SceneUnloaded += () => touching.Clear();
+            Engine.BeforeUpdate += StepMouse;
+            Engine.SceneUnloaded += () => { touching.Clear(); hovered = null; };
+        }
+
+        // OnMouseEnter/Exit/Down go to the collider under the pointer's ray from the main camera.
+        private static Collider hovered;
+
+        private static void StepMouse()
+        {
+            Camera cam = Camera.main;
+            Collider now = null;
+            if (cam != null && Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit)) now = hit.collider;
+            if (now != hovered)
+            {
+                if (hovered != null) hovered.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+                if (now != null) now.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+                hovered = now;
+            }
+            if (now != null && Input.GetMouseButtonDown(0)) now.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         }
 
         // (a, b) and (b, a) are the same pair; colliders compare by reference.
