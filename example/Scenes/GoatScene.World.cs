@@ -102,10 +102,17 @@ public static partial class GoatScene
         HeroController.missionUICreator = MissionUi;
     }
 
+    /// <summary>A trigger box on the "Ignore Raycast" layer, so it neither blocks the pointer nor clicks.</summary>
+    static void WorldTrigger(GameObject go, Vector3 size, Vector3 center)
+    {
+        Box(go, size, center, true);
+        go.layer = 2;
+    }
+
     static void WorldTarget(string name, Vector3 pos, Item item, bool persistent)
     {
         var go = Obj(name, null, pos);
-        Box(go, new Vector3(0.6f, 1f, 0.6f), new Vector3(0, 0.5f, 0), true);
+        WorldTrigger(go, new Vector3(0.6f, 1f, 0.6f), new Vector3(0, 0.5f, 0));
         var target = go.AddComponent<ItemController>();
         target.Item = item;
         target.isPersistent = persistent;
@@ -145,11 +152,11 @@ public static partial class GoatScene
     {
         // Red gate on the D lane: walking in with a Key uses it and teleports to RedGateOut; a key lies beyond it.
         var gate = Obj("RedGate", null, new Vector3(5, 0, 0));
-        Box(gate, new Vector3(1f, 3f, 3f), new Vector3(0, 1.5f, 0), true);
+        WorldTrigger(gate, new Vector3(1f, 3f, 3f), new Vector3(0, 1.5f, 0));
         RedGate = gate.AddComponent<RedGateScript>();
         RedGate.redGateOUTpoint = Obj("RedGateOut", null, new Vector3(8, 0, -6)).transform;
         var key = Obj("GateKeyPickup", null, new Vector3(8, 0, 0));
-        Box(key, new Vector3(0.6f, 1f, 0.6f), new Vector3(0, 0.5f, 0), true);
+        WorldTrigger(key, new Vector3(0.6f, 1f, 0.6f), new Vector3(0, 0.5f, 0));
         key.AddComponent<ItemPickup>().Item = Items["Key"];
         Hero.AddComponent<PlayerInteractionHandler>();
 
@@ -160,7 +167,7 @@ public static partial class GoatScene
         var push = Hero.AddComponent<BasicRigidBodyPush>();
         push.pushLayers = 1 << pushLayer;
         var field = Obj("ParadoxField", null, new Vector3(-8, 0, -8));
-        Box(field, new Vector3(2f, 3f, 2f), new Vector3(0, 1.5f, 0), true);
+        WorldTrigger(field, new Vector3(2f, 3f, 2f), new Vector3(0, 1.5f, 0));
         var paradox = field.AddComponent<ParadoxesOnCollision>();
         paradox.player = Hero;
         paradox.teleportPoint = Obj("ParadoxOut", null, new Vector3(-16, 0, -8));
@@ -181,7 +188,7 @@ public static partial class GoatScene
     {
         // Door on the S lane: its trigger reaches 2.5 around it, it opens within 2.
         var door = Obj("Door", null, new Vector3(0, 0, -4));
-        Box(door, new Vector3(5f, 3f, 5f), new Vector3(0, 1.5f, 0), true);
+        WorldTrigger(door, new Vector3(5f, 3f, 5f), new Vector3(0, 1.5f, 0));
         Obj("DoorLeaf", door, new Vector3(0.5f, 1f, 0));
         door.AddComponent<DoorControl>().ch40ControllerObject = Hero;
 
@@ -220,7 +227,7 @@ public static partial class GoatScene
     static void WorldReadable(string name, Vector3 pos, string title, string text)
     {
         var go = Obj(name, null, pos);
-        Box(go, new Vector3(3f, 3f, 3f), new Vector3(0, 1.5f, 0), true);
+        WorldTrigger(go, new Vector3(3f, 3f, 3f), new Vector3(0, 1.5f, 0));
         var info = go.AddComponent<ObjectInfo>();
         info.objeNameTitle = title;
         info.objeDescription = text;
@@ -230,7 +237,7 @@ public static partial class GoatScene
     {
         // C inside the trigger builds the spiral around StairStart; shorter whirlwind and respawn than the defaults.
         var go = Obj("StairBuilder", null, new Vector3(15, 0, 15));
-        Box(go, new Vector3(4f, 3f, 4f), new Vector3(0, 1.5f, 0), true);
+        WorldTrigger(go, new Vector3(4f, 3f, 4f), new Vector3(0, 1.5f, 0));
         var step = Prefab("StairStep");
         Box(step, new Vector3(3f, 0.3f, 1.5f), new Vector3(0, 0.15f, 0));
         Stairs = go.AddComponent<StairBuilder>();

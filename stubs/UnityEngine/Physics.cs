@@ -150,7 +150,9 @@ namespace UnityEngine
                 if (sink > 0f && sink <= stepOffset && PhysBox.Overlap(min, max, o.min, o.max)) { min.y += sink; max.y += sink; moved.y += sink; }
             }
             bool below = false;
-            var touched = new List<(Collider col, Vector3 normal)>();
+            var touched = new List<(Collider col, Vector3 normal, Vector3 dir)>();
+            // A side hit reports the move's level direction, a floor or ceiling hit the vertical one.
+            Vector3 level = new Vector3(motion.x, 0f, motion.z).normalized;
             foreach (int axis in new[] { 0, 2, 1 })
             {
                 float d = motion[axis];
@@ -175,7 +177,7 @@ namespace UnityEngine
                 {
                     Vector3 n = Vector3.zero;
                     n[axis] = d > 0 ? -1f : 1f;
-                    touched.Add((blocker.col, n));
+                    touched.Add((blocker.col, n, axis == 1 ? new Vector3(0f, Mathf.Sign(d), 0f) : level));
                     if (axis == 1 && d < 0) below = true;
                 }
                 min[axis] += allowed; max[axis] += allowed; moved[axis] += allowed;
@@ -192,7 +194,7 @@ namespace UnityEngine
 
             var sent = new HashSet<Collider>();
             Vector3 mid = (min + max) * 0.5f;
-            foreach (var (col, normal) in touched)
+            foreach (var (col, normal, dir) in touched)
             {
                 if (!sent.Add(col) || col == null || this == null || !gameObject.activeInHierarchy) continue;
                 PhysBox cb = col.Box;
@@ -200,7 +202,7 @@ namespace UnityEngine
                 gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit
                 {
                     controller = this, collider = col, point = p, normal = normal,
-                    moveDirection = motion.normalized, moveLength = motion.magnitude
+                    moveDirection = dir, moveLength = motion.magnitude
                 }, SendMessageOptions.DontRequireReceiver);
             }
         }
