@@ -27,7 +27,6 @@ namespace TMPro
 
         public void SetText(string format, float arg0) => text = Format(format, arg0);
         public void SetText(string format, float arg0, float arg1) => text = Format(format, arg0, arg1);
-        public void SetText(string format, float arg0, float arg1, float arg2) => text = Format(format, arg0, arg1, arg2);
 
         // "{n}" is the value as is; "{n:2}" gives two decimals; other specs ("{n:F1}") are number formats.
         private static string Format(string format, params float[] args)

@@ -38,8 +38,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string clipName, layerName;
-        public float normalizedTime;
-        public float length;
         public bool IsName(string name) => clipName != null && (name == clipName || name == layerName + "." + clipName);
     }
 
@@ -89,15 +87,9 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Param p = P(name); p.b = value; p.trigger = false; }
         public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
         public bool GetBool(string name) => P(name).b;
-        public bool GetBool(int id) => GetBool(NameOf(id));
         public void SetFloat(string name, float value) => P(name).f = value;
-        public void SetFloat(int id, float value) => SetFloat(NameOf(id), value);
-        public float GetFloat(string name) => P(name).f;
-        public float GetFloat(int id) => GetFloat(NameOf(id));
         public void SetInteger(string name, int value) => P(name).i = value;
-        public void SetInteger(int id, int value) => SetInteger(NameOf(id), value);
         public int GetInteger(string name) => P(name).i;
-        public int GetInteger(int id) => GetInteger(NameOf(id));
         public void SetTrigger(string name) { Param p = P(name); p.b = true; p.trigger = true; }
         public void SetTrigger(int id) => SetTrigger(NameOf(id));
 
@@ -133,8 +125,6 @@ namespace UnityEngine
             if (playing.TryGetValue(layerIndex, out Playing p))
             {
                 info.clipName = p.clip.name;
-                info.length = p.clip.length;
-                info.normalizedTime = p.clip.length > 0f ? p.time / p.clip.length : 1f;
             }
             return info;
         }

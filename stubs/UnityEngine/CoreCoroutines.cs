@@ -1,5 +1,4 @@
-// Stand-in for the game engine's coroutine and yield types (UnityEngine): Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitUntil, AsyncOperation.
-using System;
+// Stand-in for the game engine's coroutine and yield types (UnityEngine): Coroutine, WaitForSeconds, WaitForEndOfFrame, AsyncOperation.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -30,21 +29,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal string sceneName;
@@ -52,6 +36,5 @@ namespace UnityEngine
         internal bool loading;
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

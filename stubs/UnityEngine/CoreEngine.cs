@@ -27,8 +27,6 @@ namespace UnityEngine
         public static event Action<string, Vector3> SoundStarted;
         public static bool QuitRequested { get; set; }
         public static string SceneName { get; private set; } = "";
-        // Exceptions thrown by scripts are printed as "[Exception] ..." and the frame goes on, as in the engine; tests may rethrow instead.
-        public static bool RethrowExceptions { get; set; }
         public static IEnumerable<string> GuiLabels => guiLabels;
 
         internal static void Print(string line) => (Output ?? Console.WriteLine)(line);
@@ -160,7 +158,6 @@ namespace UnityEngine
         static void Report(Exception e, string where)
         {
             if (e is TargetInvocationException tie && tie.InnerException != null) e = tie.InnerException;
-            if (RethrowExceptions) throw new Exception("Script exception in " + where + ": " + e.Message, e);
             Print("[Exception] " + e.GetType().Name + ": " + e.Message + " (in " + where + ")");
         }
 
@@ -347,7 +344,7 @@ namespace UnityEngine
             {
                 op.frames++;
                 op.progress = Math.Min(0.9f, op.frames * 0.3f);
-                if (op.progress >= 0.9f && op.allowSceneActivation && pendingScene == null) { pendingScene = op.sceneName; op.loading = true; }
+                if (op.progress >= 0.9f && pendingScene == null) { pendingScene = op.sceneName; op.loading = true; }
             }
             if (pendingScene != null)
             {
@@ -510,7 +507,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour mb, string name, float t) =>
             invokes.Add(new InvokeEntry { mb = mb, name = name, at = Time.timeD + Math.Max(0f, t), frame = Time.frameCount });
         internal static void CancelInvoke(MonoBehaviour mb, string name) => invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name));
-        internal static bool IsInvoking(MonoBehaviour mb, string name) => invokes.Exists(i => i.mb == (object)mb && (name == null || i.name == name));
 
         static void RunInvokes()
         {

@@ -30,7 +30,6 @@ namespace UnityEngine
             return cache[type] = list.ToArray();
         }
 
-        public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";

@@ -99,13 +99,8 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        public CharacterController controller;
         public Collider collider;
-        public Vector3 point, normal, moveDirection;
-        public float moveLength;
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
+        public Vector3 moveDirection;
     }
 
     // An upright capsule, treated as a box (radius across, height up).
@@ -150,7 +145,7 @@ namespace UnityEngine
                 if (sink > 0f && sink <= stepOffset && PhysBox.Overlap(min, max, o.min, o.max)) { min.y += sink; max.y += sink; moved.y += sink; }
             }
             bool below = false;
-            var touched = new List<(Collider col, Vector3 normal, Vector3 dir)>();
+            var touched = new List<(Collider col, Vector3 dir)>();
             // A side hit reports the move's level direction, a floor or ceiling hit the vertical one.
             Vector3 level = new Vector3(motion.x, 0f, motion.z).normalized;
             foreach (int axis in new[] { 0, 2, 1 })
@@ -175,9 +170,7 @@ namespace UnityEngine
                 }
                 if (blocker.col != null)
                 {
-                    Vector3 n = Vector3.zero;
-                    n[axis] = d > 0 ? -1f : 1f;
-                    touched.Add((blocker.col, n, axis == 1 ? new Vector3(0f, Mathf.Sign(d), 0f) : level));
+                    touched.Add((blocker.col, axis == 1 ? new Vector3(0f, Mathf.Sign(d), 0f) : level));
                     if (axis == 1 && d < 0) below = true;
                 }
                 min[axis] += allowed; max[axis] += allowed; moved[axis] += allowed;
@@ -193,16 +186,12 @@ namespace UnityEngine
             velocity = Time.deltaTime > 0f ? moved / Time.deltaTime : Vector3.zero;
 
             var sent = new HashSet<Collider>();
-            Vector3 mid = (min + max) * 0.5f;
-            foreach (var (col, normal, dir) in touched)
+            foreach (var (col, dir) in touched)
             {
                 if (!sent.Add(col) || col == null || this == null || !gameObject.activeInHierarchy) continue;
-                PhysBox cb = col.Box;
-                Vector3 p = Vector3.Min(Vector3.Max(mid, cb.Min), cb.Max);
                 gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit
                 {
-                    controller = this, collider = col, point = p, normal = normal,
-                    moveDirection = dir, moveLength = motion.magnitude
+                    collider = col, moveDirection = dir
                 }, SendMessageOptions.DontRequireReceiver);
             }
         }
@@ -299,8 +288,6 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public static class Physics
@@ -341,7 +328,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers)
         {

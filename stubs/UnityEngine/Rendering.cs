@@ -6,12 +6,7 @@ namespace UnityEngine
         public Sprite(string name) { this.name = name; }
     }
 
-    public class Texture2D : Object
-    {
-        public int width { get; }
-        public int height { get; }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
+    public class Texture2D : Object { }
 
     public class Material : Object
     {
@@ -24,14 +19,7 @@ namespace UnityEngine
 
         public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
-        public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => SetFirst(value); }
-        public Material material { get => sharedMaterial; set => SetFirst(value); }
-
-        private void SetFirst(Material m)
-        {
-            if (m_Materials.Length == 0) m_Materials = new Material[1];
-            m_Materials[0] = m;
-        }
+        public Material sharedMaterial => m_Materials.Length > 0 ? m_Materials[0] : null;
     }
 
     public class MeshRenderer : Renderer { }
@@ -39,24 +27,20 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private Sprite m_Sprite;
         public Color color { get => m_Color; set => m_Color = value; }
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
     }
 
     public class Light : Behaviour { }
 
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+    public enum ParticleSystemStopBehavior { StopEmitting = 1 }
 
     public class ParticleSystem : Component
     {
         [System.Serializable]
         public struct MinMaxCurve
         {
-            public float constantMin;
             public float constantMax;
-            public MinMaxCurve(float constant) { constantMin = constant; constantMax = constant; }
-            public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; }
+            public MinMaxCurve(float constant) { constantMax = constant; }
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
@@ -68,7 +52,6 @@ namespace UnityEngine
             public float duration { get => ps.m_Duration; set => ps.m_Duration = value; }
             public bool loop { get => ps.m_Loop; set => ps.m_Loop = value; }
             public MinMaxCurve startLifetime { get => ps.m_StartLifetime; set => ps.m_StartLifetime = value; }
-            public bool playOnAwake { get => ps.m_PlayOnAwake; set => ps.m_PlayOnAwake = value; }
         }
 
         [SerializeField] private float m_Duration = 5f;

@@ -10,7 +10,7 @@ namespace UnityEngine
         internal static double timeD;
         public static float time => (float)timeD;
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static int frameCount { get; internal set; }
     }
 
@@ -106,7 +106,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         public static void Register(string path, Object asset) => assets[path] = asset;
         public static T Load<T>(string path) where T : Object => assets.TryGetValue(path, out var a) ? a as T : null;
-        public static Object Load(string path) => assets.TryGetValue(path, out var a) ? a : null;
     }
 
     public static class GUILayout

@@ -6,8 +6,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position;
-        public Vector3 normal;
-        public float distance;
         public bool hit;
     }
 
@@ -25,7 +23,7 @@ namespace UnityEngine.AI
                 float d = (h.point - sourcePosition).magnitude;
                 if (h.normal.y <= 0.1f || d > maxDistance || d >= best) continue;
                 best = d;
-                hit = new NavMeshHit { position = h.point, normal = h.normal, distance = d, hit = true };
+                hit = new NavMeshHit { position = h.point, hit = true };
             }
             return hit.hit;
         }

@@ -11,7 +11,7 @@ namespace UnityEngine.UI
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         // Host click: reaches the button only when it is shown and can be pressed.
         public bool Click()
@@ -45,7 +45,6 @@ namespace UnityEngine.UI
             internal List<PersistentCall> persistent => m_PersistentCalls;
 
             public void AddListener(Action call) => runtimeCalls.Add(call);
-            public void RemoveListener(Action call) => runtimeCalls.Remove(call);
             public void RemoveAllListeners() => runtimeCalls.Clear();
 
             // What the editor sets up in a scene: target object, method name, optional argument.
