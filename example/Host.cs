@@ -25,6 +25,7 @@ public class Host
     {
         this.output = output;
         Engine.Output = Print;
+        Engine.SoundStarted = (clip, pos) => Print("[Sound] " + clip + " at " + pos);
         Engine.QuitRequested = false; // a new run
     }
 

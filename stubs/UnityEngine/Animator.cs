@@ -43,7 +43,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        [SerializeField] private RuntimeAnimatorController m_Controller;
+        [SerializeField] private RuntimeAnimatorController _controller;
         public float speed = 1f;
 
         private class Param { public bool b, trigger; public float f; public int i; }
@@ -57,8 +57,8 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
-            get => m_Controller;
-            set { m_Controller = value; playing.Clear(); }
+            get => _controller;
+            set { _controller = value; playing.Clear(); }
         }
 
         public static int StringToHash(string name)
@@ -68,14 +68,14 @@ namespace UnityEngine
                 uint h = 2166136261;
                 foreach (char ch in name) { h ^= ch; h *= 16777619; }
                 int id = (int)h;
-                lock (hashNames) hashNames[id] = name;
+                hashNames[id] = name;
                 return id;
             }
         }
 
         private static string NameOf(int id)
         {
-            lock (hashNames) return hashNames.TryGetValue(id, out string s) ? s : "#" + id;
+            return hashNames.TryGetValue(id, out string s) ? s : "#" + id;
         }
 
         private Param P(string name)
@@ -100,9 +100,9 @@ namespace UnityEngine
         }
         public void ResetTrigger(int id) => ResetTrigger(NameOf(id));
 
-        public int layerCount => m_Controller != null ? m_Controller.layers.Count : 0;
-        public int GetLayerIndex(string layerName) => m_Controller != null ? m_Controller.layers.IndexOf(layerName) : -1;
-        public string GetLayerName(int layerIndex) => m_Controller != null && layerIndex >= 0 && layerIndex < layerCount ? m_Controller.layers[layerIndex] : null;
+        public int layerCount => _controller != null ? _controller.layers.Count : 0;
+        public int GetLayerIndex(string layerName) => _controller != null ? _controller.layers.IndexOf(layerName) : -1;
+        public string GetLayerName(int layerIndex) => _controller != null && layerIndex >= 0 && layerIndex < layerCount ? _controller.layers[layerIndex] : null;
         public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex > 0) weights[layerIndex] = Mathf.Clamp01(weight); }
         public float GetLayerWeight(int layerIndex) => layerIndex <= 0 ? 1f : weights.TryGetValue(layerIndex, out float w) ? w : 1f;
 
@@ -138,9 +138,9 @@ namespace UnityEngine
         // Starts the clips whose parameter fired since the last look, and stops looping clips whose parameter went off.
         private void Evaluate()
         {
-            if (m_Controller == null) return;
+            if (_controller == null) return;
             var consumed = new List<Param>();
-            foreach (AnimationClip clip in m_Controller.clips.ToArray())
+            foreach (AnimationClip clip in _controller.clips.ToArray())
             {
                 if (clip.parameter == null || !parameters.TryGetValue(clip.parameter, out Param p)) continue;
                 playing.TryGetValue(clip.layer, out Playing cur);

@@ -3,28 +3,28 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        private readonly float m_Length;
-        public float length => m_Length;
-        public AudioClip(string name, float length) { this.name = name; m_Length = length; }
+        private readonly float _length;
+        public float length => _length;
+        public AudioClip(string name, float length) { this.name = name; _length = length; }
     }
 
     public class AudioSource : Behaviour
     {
-        [SerializeField] private AudioClip m_Clip;
-        [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private bool m_Loop;
-        [SerializeField] private bool m_PlayOnAwake = true;
-        [SerializeField] private float m_SpatialBlend;
+        [SerializeField] private AudioClip _clip;
+        [SerializeField] private float _volume = 1f;
+        [SerializeField] private bool _loop;
+        [SerializeField] private bool _playOnAwake = true;
+        [SerializeField] private float _spatialBlend;
 
         [System.NonSerialized] private bool playing;
         [System.NonSerialized] private double playingUntil;   // engine time when the played clip ends
         [System.NonSerialized] private double oneShotsUntil;  // engine time when the last one-shot ends
 
-        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
-        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public float spatialBlend { get => m_SpatialBlend; set => m_SpatialBlend = Mathf.Clamp01(value); }
+        public AudioClip clip { get => _clip; set => _clip = value; }
+        public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
+        public bool loop { get => _loop; set => _loop = value; }
+        public bool playOnAwake { get => _playOnAwake; set => _playOnAwake = value; }
+        public float spatialBlend { get => _spatialBlend; set => _spatialBlend = Mathf.Clamp01(value); }
 
         private bool On => enabled && gameObject.activeInHierarchy;
 
@@ -33,18 +33,18 @@ namespace UnityEngine
             get
             {
                 if (!On) return false;
-                if (playing && (m_Loop || Time.timeD < playingUntil - 1e-6)) return true;
+                if (playing && (_loop || Time.timeD < playingUntil - 1e-6)) return true;
                 return Time.timeD < oneShotsUntil - 1e-6;
             }
         }
 
         public void Play()
         {
-            if (!On) { Debug.LogWarning("Can not play a disabled audio source"); return; }
-            if (m_Clip == null) return;
+            if (!On) { Debug.LogWarning("AudioSource is disabled: nothing played."); return; }
+            if (_clip == null) return;
             playing = true;
-            playingUntil = Time.timeD + m_Clip.length;
-            Engine.Sound(m_Clip, transform.position);
+            playingUntil = Time.timeD + _clip.length;
+            Engine.Sound(_clip, transform.position);
         }
 
         public void Stop()
@@ -58,7 +58,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null) return;
-            if (!On) { Debug.LogWarning("Can not play a disabled audio source"); return; }
+            if (!On) { Debug.LogWarning("AudioSource is disabled: nothing played."); return; }
             oneShotsUntil = System.Math.Max(oneShotsUntil, Time.timeD + clip.length);
             Engine.Sound(clip, transform.position);
         }
@@ -83,7 +83,7 @@ namespace UnityEngine
         // As in the engine, playOnAwake starts the clip each time the source becomes enabled; disabling stops it.
         internal override void EngineOnEnable()
         {
-            if (m_PlayOnAwake && m_Clip != null) Play();
+            if (_playOnAwake && _clip != null) Play();
         }
 
         internal override void EngineOnDisable() => Stop();

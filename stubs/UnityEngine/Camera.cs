@@ -11,16 +11,16 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        [SerializeField] private float m_FieldOfView = 60f;
-        [SerializeField] private float m_NearClipPlane = 0.3f;
+        [SerializeField] private float _fieldOfView = 60f;
+        [SerializeField] private float _nearClipPlane = 0.3f;
 
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
+        public float fieldOfView { get => _fieldOfView; set => _fieldOfView = value; }
+        public float nearClipPlane { get => _nearClipPlane; set => _nearClipPlane = value; }
 
         public static Camera main => Engine.Live<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
 
         // Half the screen height in pixels corresponds to tan(fov/2) at distance 1 in front of the camera.
-        private float PixelsPerUnit => (Screen.height * 0.5f) / Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+        private float PixelsPerUnit => (Screen.height * 0.5f) / Mathf.Tan(_fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         public Ray ScreenPointToRay(Vector3 screenPoint)
         {
@@ -28,7 +28,7 @@ namespace UnityEngine
             Vector3 local = new Vector3((screenPoint.x - Screen.width * 0.5f) / k, (screenPoint.y - Screen.height * 0.5f) / k, 1f);
             Quaternion rot = transform.rotation;
             Vector3 dir = rot * local;
-            Vector3 origin = transform.position + dir * m_NearClipPlane;
+            Vector3 origin = transform.position + dir * _nearClipPlane;
             return new Ray(origin, dir.normalized);
         }
 

@@ -100,7 +100,7 @@ namespace UnityEngine
             if (type == typeof(Transform)) return tr;
             if (type == typeof(RectTransform)) return MakeRect();
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
+                if (rc.type != null && GetComponent(rc.type) == null) AddComponent(rc.type);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.RefreshComponent(c);
@@ -193,7 +193,7 @@ namespace UnityEngine
                 foreach (var c in components.ToArray())
                     if (c is MonoBehaviour mb && !mb.isDestroyed && Engine.Message(mb, methodName, value, true)) any = true;
             if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Debug.LogError("SendMessage: no receiver for " + methodName);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

@@ -13,7 +13,7 @@ namespace UnityEngine
 
         internal static T Instantiate<T>(T original, Transform parent, bool worldSpace, Vector3? pos, Quaternion? rot) where T : Object
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original == null) throw new ArgumentException("Instantiate was given no object.");
             if (original is ScriptableObject so)
             {
                 var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
@@ -98,7 +98,8 @@ namespace UnityEngine
             var list = new List<FieldInfo>();
             for (var t = type; t != null && !IsBase(t); t = t.BaseType)
             {
-                bool stand = t.Assembly == standIn;
+                // Stand-in engine types keep all their state; scripts (the controller package too) keep only serialized fields.
+                bool stand = t.Assembly == standIn && !typeof(MonoBehaviour).IsAssignableFrom(t);
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral) continue;

@@ -1,4 +1,4 @@
-// Stand-in for the game engine's coroutine and yield types (UnityEngine): Coroutine, WaitForSeconds, WaitForEndOfFrame, AsyncOperation.
+// Stand-in for the game engine's coroutine and yield types (UnityEngine): Coroutine, WaitForSeconds, AsyncOperation.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -11,12 +11,12 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal bool done, endOfFrame;
+        internal bool done;
         internal double resumeAt = -1;
         internal int resumeFrame;
         internal Coroutine waitFor;
         internal AsyncOperation waitOp;
-        internal void ClearWait() { resumeAt = -1; resumeFrame = 0; endOfFrame = false; waitFor = null; waitOp = null; }
+        internal void ClearWait() { resumeAt = -1; resumeFrame = 0; waitFor = null; waitOp = null; }
         internal void Stop() { done = true; stack.Clear(); }
     }
 
@@ -27,7 +27,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction
     {

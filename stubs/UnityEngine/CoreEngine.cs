@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public static Action<string> Output = Console.WriteLine;
         public static event Action AfterFixedStep, AfterUpdate, BeforeUpdate, SceneUnloaded;
-        public static event Action<string, Vector3> SoundStarted;
+        public static Action<string, Vector3> SoundStarted; // every sound that starts: clip name and position
         public static bool QuitRequested { get; set; }
         public static string SceneName { get; private set; } = "";
         public static IEnumerable<string> GuiLabels => guiLabels;
@@ -33,9 +33,7 @@ namespace UnityEngine
 
         public static void Sound(Object clip, Vector3 pos)
         {
-            string n = ReferenceEquals(clip, null) ? "null" : clip.name;
-            Print("[Sound] " + n + " at " + pos);
-            SoundStarted?.Invoke(n, pos);
+            SoundStarted?.Invoke(ReferenceEquals(clip, null) ? "null" : clip.name, pos);
         }
 
         // ---- objects ----
@@ -88,7 +86,7 @@ namespace UnityEngine
         {
             if (Resolve(name) == null)
             {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                Debug.LogError("No scene is registered as '" + name + "'.");
                 return;
             }
             pendingScene = name; // loads at the end of the current (or next) frame, as the engine does
@@ -312,7 +310,7 @@ namespace UnityEngine
                 BeforeUpdate?.Invoke();
                 RunStarts();
                 Broadcast(LiveBehaviours(), "Update");
-                ResumeCoroutines(false);
+                ResumeCoroutines();
                 RunInvokes();
                 foreach (var c in LiveComponents()) if (c.Hooks.engineUpdate && c.IsLive) Guard(c.EngineUpdate);
                 AfterUpdate?.Invoke();
@@ -322,7 +320,6 @@ namespace UnityEngine
                 Broadcast(LiveBehaviours(), "OnGUI");
                 guiLabels = guiCollect;
 
-                ResumeCoroutines(true);
                 EndOfFrame();
             }
             finally
@@ -383,7 +380,7 @@ namespace UnityEngine
         {
             if (obj == null) return;
             if (obj is GameObject g) DestroyTree(g, true);
-            else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            else if (obj is Transform) Debug.LogError("A Transform cannot be destroyed on its own: destroy its GameObject.");
             else if (obj is Component c) { DestroyComponent(c); c.go.components.Remove(c); }
             else obj.isDestroyed = true;
         }
@@ -440,7 +437,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (owner.isDestroyed || !owner.go.activeInHierarchy || owner.go.IsTemplate)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("StartCoroutine on inactive object '" + owner.name + "': not started.");
                 return null;
             }
             var co = new Coroutine { owner = owner, root = routine };
@@ -476,7 +473,6 @@ namespace UnityEngine
                 object y = top.Current;
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 if (y is WaitForSeconds w) { co.resumeAt = Time.timeD + w.seconds; co.resumeFrame = Time.frameCount + 1; }
-                else if (y is WaitForEndOfFrame) co.endOfFrame = true;
                 else if (y is Coroutine other) co.waitFor = other;
                 else if (y is AsyncOperation op) co.waitOp = op;
                 else co.resumeFrame = Time.frameCount + 1;
@@ -484,18 +480,16 @@ namespace UnityEngine
             }
         }
 
-        static void ResumeCoroutines(bool endOfFramePhase)
+        static void ResumeCoroutines()
         {
             foreach (var co in coroutines.ToArray())
             {
                 if (co.done) continue;
                 if (co.owner.isDestroyed || !co.owner.go.activeInHierarchy) { co.Stop(); continue; }
-                if (co.endOfFrame != endOfFramePhase) continue;
-                bool ready = co.endOfFrame
-                    || (co.waitFor != null ? co.waitFor.done
+                bool ready = co.waitFor != null ? co.waitFor.done
                     : co.waitOp != null ? co.waitOp.isDone
                     : co.resumeAt >= 0 ? Time.timeD >= co.resumeAt - 1e-6 && Time.frameCount >= co.resumeFrame
-                    : Time.frameCount >= co.resumeFrame);
+                    : Time.frameCount >= co.resumeFrame;
                 if (ready) Advance(co);
             }
             coroutines.RemoveAll(c => c.done);

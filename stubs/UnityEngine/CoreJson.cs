@@ -100,7 +100,7 @@ namespace UnityEngine
         }
         static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
-            if (!(JsonNode.Parse(json) is JsonObject j)) throw new ArgumentException("JSON must represent an object type.");
+            if (!(JsonNode.Parse(json) is JsonObject j)) throw new ArgumentException("FromJson needs a JSON object.");
             ReadInto(objectToOverwrite, j, 0);
         }
 

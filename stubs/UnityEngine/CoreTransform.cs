@@ -50,7 +50,7 @@ namespace UnityEngine
         {
             if (ReferenceEquals(p, parentT)) return;
             for (var t = p; t != null; t = t.parentT)
-                if (ReferenceEquals(t, this)) { Debug.LogError("Cannot make a transform a child of itself."); return; }
+                if (ReferenceEquals(t, this)) { Debug.LogError("A transform cannot be its own parent."); return; }
             Vector3 wp = position; Quaternion wr = rotation; Vector3 wsc = lossyScale;
             bool wasActive = go.activeInHierarchy;
             if (parentT != null) parentT.children.Remove(this);

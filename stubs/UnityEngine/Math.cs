@@ -262,8 +262,9 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
+        public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)rng.NextDouble() * (maxInclusive - minInclusive);
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + rng.Next(0x1000001) / (float)0x1000000 * (maxInclusive - minInclusive);
         public static Vector3 insideUnitSphere
         {
             get
@@ -311,8 +312,8 @@ namespace UnityEngine
     }
 
     public enum Space { World = 0, Self = 1 }
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum ForceMode { Force, Impulse, VelocityChange }
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public enum KeyCode
     {

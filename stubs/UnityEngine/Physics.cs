@@ -222,7 +222,6 @@ namespace UnityEngine
         public bool isKinematic;
         public bool detectCollisions = true;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         private Vector3 pendingAcceleration;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -232,7 +231,6 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: pendingAcceleration += force / m; break;
-                case ForceMode.Acceleration: pendingAcceleration += force; break;
                 case ForceMode.Impulse: velocity += force / m; break;
                 case ForceMode.VelocityChange: velocity += force; break;
             }
@@ -246,8 +244,6 @@ namespace UnityEngine
             pendingAcceleration = Vector3.zero;
             if (useGravity) velocity += new Vector3(0, Physics.GravityY * dt, 0);
             Transform t = transform;
-            if (angularVelocity.sqrMagnitude > 0f)
-                t.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * Mathf.Rad2Deg * dt, angularVelocity.normalized) * t.rotation;
             Vector3 step = velocity * dt;
             if (step.sqrMagnitude == 0f) return;
             t.position = t.position + step;

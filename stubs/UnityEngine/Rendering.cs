@@ -15,24 +15,24 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] private Material[] m_Materials = new Material[0];
+        [SerializeField] private Material[] _materials = new Material[0];
 
-        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+        public Material[] sharedMaterials { get => (Material[])_materials.Clone(); set => _materials = value == null ? new Material[0] : (Material[])value.Clone(); }
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
-        public Material sharedMaterial => m_Materials.Length > 0 ? m_Materials[0] : null;
+        public Material sharedMaterial => _materials.Length > 0 ? _materials[0] : null;
     }
 
     public class MeshRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
-        [SerializeField] private Color m_Color = Color.white;
-        public Color color { get => m_Color; set => m_Color = value; }
+        [SerializeField] private Color _color = Color.white;
+        public Color color { get => _color; set => _color = value; }
     }
 
     public class Light : Behaviour { }
 
-    public enum ParticleSystemStopBehavior { StopEmitting = 1 }
+    public enum ParticleSystemStopBehavior { StopEmitting }
 
     public class ParticleSystem : Component
     {
@@ -49,15 +49,15 @@ namespace UnityEngine
         {
             private readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public float duration { get => ps.m_Duration; set => ps.m_Duration = value; }
-            public bool loop { get => ps.m_Loop; set => ps.m_Loop = value; }
-            public MinMaxCurve startLifetime { get => ps.m_StartLifetime; set => ps.m_StartLifetime = value; }
+            public float duration { get => ps._duration; set => ps._duration = value; }
+            public bool loop { get => ps._loop; set => ps._loop = value; }
+            public MinMaxCurve startLifetime { get => ps._startLifetime; set => ps._startLifetime = value; }
         }
 
-        [SerializeField] private float m_Duration = 5f;
-        [SerializeField] private bool m_Loop = true;
-        [SerializeField] private MinMaxCurve m_StartLifetime = 5f;
-        [SerializeField] private bool m_PlayOnAwake = true;
+        [SerializeField] private float _duration = 5f;
+        [SerializeField] private bool _loop = true;
+        [SerializeField] private MinMaxCurve _startLifetime = 5f;
+        [SerializeField] private bool _playOnAwake = true;
 
         [System.NonSerialized] private bool playing;
         [System.NonSerialized] private float playedFor;
@@ -86,14 +86,14 @@ namespace UnityEngine
         }
 
         // playOnAwake starts the system each time its object becomes active; deactivating stops it.
-        internal override void EngineOnEnable() { if (m_PlayOnAwake) Play(false); }
+        internal override void EngineOnEnable() { if (_playOnAwake) Play(false); }
         internal override void EngineOnDisable() { playing = false; }
 
         internal override void EngineUpdate()
         {
-            if (!playing || m_Loop) return;
+            if (!playing || _loop) return;
             playedFor += Time.deltaTime;
-            if (playedFor >= m_Duration + m_StartLifetime.constantMax) playing = false;
+            if (playedFor >= _duration + _startLifetime.constantMax) playing = false;
         }
     }
 }

@@ -64,8 +64,7 @@ namespace UnityEngine
                 case "Horizontal": return Dir(KeyCode.D, KeyCode.RightArrow) - Dir(KeyCode.A, KeyCode.LeftArrow);
                 case "Vertical": return Dir(KeyCode.W, KeyCode.UpArrow) - Dir(KeyCode.S, KeyCode.DownArrow);
                 case "Mouse X": return frameDx;
-                case "Mouse Y": return frameDy;
-                default: throw new ArgumentException("Input Axis " + axisName + " is not setup.");
+                default: throw new ArgumentException("Unknown input axis: " + axisName);
             }
         }
         static float Dir(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;

@@ -47,45 +47,20 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float stoppingDistance;
-        public bool updateRotation = true;
-        public bool isStopped;
 
-        private bool placeChecked, placed, pathSet;
-        private Vector3 target;
+        [System.NonSerialized] private bool placed, pathSet;
+        [System.NonSerialized] private Vector3 target;
 
-        public bool isOnNavMesh
-        {
-            get
-            {
-                if (!placeChecked) { placeChecked = true; placed = NavMesh.SamplePosition(transform.position, out _, 1f, NavMesh.AllAreas); }
-                return placed && isActiveAndEnabled;
-            }
-        }
+        // Placed on the walkable ground when it is enabled or warped, as a clone finds its own place.
+        public bool isOnNavMesh => placed && isActiveAndEnabled;
 
-        public bool hasPath => pathSet;
-        public Vector3 destination { get => pathSet ? target : transform.position; set => SetDestination(value); }
-        public Vector3 velocity { get; private set; }
-
-        public float remainingDistance
-        {
-            get
-            {
-                if (!pathSet) return 0f;
-                Vector3 d = target - transform.position;
-                return new Vector3(d.x, 0, d.z).magnitude;
-            }
-        }
-
-        // A clone finds its own place and has no path.
-        internal override void CopyFrom(Component src, System.Func<object, object> remap) { placeChecked = false; pathSet = false; }
+        internal override void EngineOnEnable() { placed = NavMesh.SamplePosition(transform.position, out _, 1f, NavMesh.AllAreas); }
 
         public bool Warp(Vector3 newPosition)
         {
-            placeChecked = true;
             placed = NavMesh.SamplePosition(newPosition, out NavMeshHit hit, 1f, NavMesh.AllAreas);
             transform.position = placed ? hit.position : newPosition;
             pathSet = false;
-            velocity = Vector3.zero;
             return placed;
         }
 
@@ -93,7 +68,7 @@ namespace UnityEngine.AI
         {
             if (!isOnNavMesh)
             {
-                Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh.");
+                Debug.LogError("SetDestination: the agent is inactive or not on walkable ground.");
                 return false;
             }
             this.target = NavMesh.SamplePosition(target, out NavMeshHit hit, 5f, NavMesh.AllAreas) ? hit.position : target;
@@ -104,14 +79,12 @@ namespace UnityEngine.AI
         public void ResetPath()
         {
             pathSet = false;
-            velocity = Vector3.zero;
         }
 
         internal override void EngineUpdate()
         {
             float dt = Time.deltaTime;
-            velocity = Vector3.zero;
-            if (!pathSet || isStopped || dt <= 0f || !isOnNavMesh) return;
+            if (!pathSet || dt <= 0f || !isOnNavMesh) return;
             Vector3 pos = transform.position;
             Vector3 flat = target - pos;
             flat.y = 0f;
@@ -120,8 +93,7 @@ namespace UnityEngine.AI
             Vector3 next = pos + flat / dist * step;
             if (NavMesh.Ground(next, out float y)) next.y = y;
             transform.position = next;
-            if (updateRotation) transform.rotation = Quaternion.LookRotation(flat / dist);
-            velocity = (next - pos) / dt;
+            transform.rotation = Quaternion.LookRotation(flat / dist);
         }
     }
 }

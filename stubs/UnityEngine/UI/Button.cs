@@ -7,26 +7,18 @@ namespace UnityEngine.UI
 {
     public class Button : Behaviour
     {
-        [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        [SerializeField] private bool _interactable = true;
+        [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public ButtonClickedEvent onClick => m_OnClick;
+        public bool interactable { get => _interactable; set => _interactable = value; }
+        public ButtonClickedEvent onClick => _onClick;
 
         // Host click: reaches the button only when it is shown and can be pressed.
         public bool Click()
         {
-            if (!gameObject.activeInHierarchy || !enabled || !m_Interactable) return false;
-            m_OnClick.Invoke();
+            if (!gameObject.activeInHierarchy || !enabled || !_interactable) return false;
+            _onClick.Invoke();
             return true;
-        }
-
-        // The clone's persistent calls were copied with their targets remapped; the loose argument is carried over here.
-        internal override void CopyFrom(Component src, Func<object, object> remap)
-        {
-            var from = ((Button)src).m_OnClick.persistent;
-            var to = m_OnClick.persistent;
-            for (int i = 0; i < from.Count && i < to.Count; i++) to[i].argument = remap(from[i].argument);
         }
 
         [Serializable]
@@ -40,9 +32,9 @@ namespace UnityEngine.UI
         [Serializable]
         public class ButtonClickedEvent
         {
-            [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+            [SerializeField] private List<PersistentCall> _persistentCalls = new List<PersistentCall>();
             [NonSerialized] private List<Action> runtimeCalls = new List<Action>();
-            internal List<PersistentCall> persistent => m_PersistentCalls;
+            internal List<PersistentCall> persistent => _persistentCalls;
 
             public void AddListener(Action call) => runtimeCalls.Add(call);
             public void RemoveAllListeners() => runtimeCalls.Clear();
@@ -50,12 +42,12 @@ namespace UnityEngine.UI
             // What the editor sets up in a scene: target object, method name, optional argument.
             public void AddPersistentListener(Object target, string methodName, object argument = null)
             {
-                m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+                _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
             }
 
             public void Invoke()
             {
-                foreach (var call in m_PersistentCalls.ToArray()) InvokePersistent(call);
+                foreach (var call in _persistentCalls.ToArray()) InvokePersistent(call);
                 foreach (var call in runtimeCalls.ToArray()) call();
             }
 

@@ -3,21 +3,21 @@ namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
-        public Color color { get => m_Color; set => m_Color = value; }
+        [SerializeField] private Color _color = Color.white;
+        public Color color { get => _color; set => _color = value; }
     }
 
     public class Image : Graphic
     {
-        [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private float m_FillAmount = 1f;
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+        [SerializeField] private Sprite _sprite;
+        [SerializeField] private float _fillAmount = 1f;
+        public Sprite sprite { get => _sprite; set => _sprite = value; }
+        public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }
 
     public class Text : Graphic
     {
-        [SerializeField] private string m_Text = "";
-        public string text { get => m_Text; set => m_Text = value ?? ""; }
+        [SerializeField] private string _text = "";
+        public string text { get => _text; set => _text = value ?? ""; }
     }
 }

@@ -3,14 +3,14 @@ namespace UnityEngine.UI
 {
     public class Slider : Behaviour
     {
-        [SerializeField] private float m_MinValue = 0f;
-        [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private float m_Value = 0f;
+        [SerializeField] private float _minValue = 0f;
+        [SerializeField] private float _maxValue = 1f;
+        [SerializeField] private float _value = 0f;
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; m_Value = Clamp(m_Value); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; m_Value = Clamp(m_Value); } }
-        public float value { get => m_Value; set => m_Value = Clamp(value); }
+        public float minValue { get => _minValue; set { _minValue = value; _value = Clamp(_value); } }
+        public float maxValue { get => _maxValue; set { _maxValue = value; _value = Clamp(_value); } }
+        public float value { get => _value; set => _value = Clamp(value); }
 
-        private float Clamp(float v) => Mathf.Clamp(v, m_MinValue, m_MaxValue);
+        private float Clamp(float v) => Mathf.Clamp(v, _minValue, _maxValue);
     }
 }
