@@ -26,7 +26,11 @@ public class Host
         this.output = output;
         Engine.Output = Print;
         Engine.SoundStarted = (clip, pos) => Print("[Sound] " + clip + " at " + pos);
-        Engine.QuitRequested = false; // a new run
+        Engine.QuitRequested = false; // a new run, with the player's hands off every key, button and the mouse
+        foreach (KeyCode k in Enum.GetValues(typeof(KeyCode))) Input.SetKey(k, false);
+        for (int b = 0; b < 3; b++) Input.SetMouseButton(b, false);
+        Input.PointerOverUI = false;
+        Input.SetMousePosition(Vector3.zero);
     }
 
     public void Print(string line)
@@ -199,7 +203,7 @@ public class Host
         var go = Find(name);
         var button = go.GetComponent<Button>();
         if (button == null) throw new HostError(go.name + " has no Button");
-        if (!go.activeInHierarchy) { Print("ui " + go.name + ": ignored (hidden)"); return; }
+        if (Hidden(go)) { Print("ui " + go.name + ": ignored (hidden)"); return; }
         if (!button.interactable) { Print("ui " + go.name + ": ignored (not interactable)"); return; }
         // The pointer stays on the button for the click's down frame and up frame; the button fires on release.
         Input.PointerOverUI = true;
@@ -267,7 +271,8 @@ public class Host
             case Slider s: return "value=" + F(s.value) + " (" + F(s.minValue) + ".." + F(s.maxValue) + ")";
             case Image i: return "sprite=" + (i.sprite != null ? i.sprite.name : "none") + " fill=" + F(i.fillAmount);
             case Button b: return "interactable=" + b.interactable;
-            case Canvas cv: return "enabled=" + cv.enabled;
+            case Animator an: return an.Describe() is var d && d.Length > 0 ? d : null;
+            case Renderer r: return "materials=" + string.Join("/", r.sharedMaterials.Select(m => m != null ? m.name : "none"));
         }
         return null;
     }
@@ -346,10 +351,22 @@ public class Host
     static string F(float f) { return Math.Round(f, 2).ToString(Inv); }
     static string V(Vector3 v) { return "(" + F(v.x) + ", " + F(v.y) + ", " + F(v.z) + ")"; }
 
+    /// <summary>Not on screen: inactive, or under a canvas that is switched off.</summary>
+    static bool Hidden(GameObject go)
+    {
+        if (!go.activeInHierarchy) return true;
+        for (var t = go.transform; t != null; t = t.parent)
+        {
+            var canvas = t.GetComponent<Canvas>();
+            if (canvas != null && !canvas.enabled) return true;
+        }
+        return false;
+    }
+
     void ShowScreen()
     {
         int n = 0;
-        foreach (var go in Engine.LiveObjects().Where(g => g.activeInHierarchy).ToList())
+        foreach (var go in Engine.LiveObjects().Where(g => !Hidden(g)).ToList())
             foreach (var c in go.GetComponents<Component>())
             {
                 string s = null;

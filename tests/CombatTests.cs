@@ -6,28 +6,18 @@ using static GoatScene;
 /// <summary>Jobs 12-16 and 21 through the example's GoatScene, then the rules they rest on.</summary>
 public class CombatTests
 {
-    static Host Goat(bool staff = false)
+    static Host WithStaff()
     {
-        foreach (var k in new[] { KeyCode.W, KeyCode.S, KeyCode.D, KeyCode.LeftShift }) Input.SetKey(k, false);
-        Input.SetMouseButton(0, false);
         var host = TestHost.Start("GoatScene");
-        if (staff) Do(host, "send Hero OnOptionSelected Staff", "press Alpha2");
+        host.Run("send Hero OnOptionSelected Staff");
+        host.Run("press 2");
         return host;
-    }
-
-    static string[] Do(Host host, params string[] commands) => commands.SelectMany(c => host.Do(c)).ToArray();
-
-    static string[] Sprint(Host host, string key, string seconds) =>
-        Do(host, "hold LeftShift", "hold " + key, "wait " + seconds, "release " + key, "release LeftShift");
-
-    static void Has(string[] lines, params string[] texts)
-    {
-        foreach (var t in texts) Assert.True(lines.Any(l => l.Contains(t)), "no '" + t + "' in:\n" + string.Join("\n", lines));
     }
 
     static Vector3 HeroAt => Hero.transform.position;
     static GameObject[] Spiders => Engine.LiveObjects().Where(g => g.name == "Spider(Clone)").ToArray();
 
+    /// <summary>A pooled spider put where the rule needs it (the nest spawns them at random spots).</summary>
     static SpiderScript Spawn(Vector3 at)
     {
         var spider = Spiders.First(g => !g.activeSelf).GetComponent<SpiderScript>();
@@ -38,21 +28,27 @@ public class CombatTests
     [Fact]
     public void Job12_Spells_NeedTheStaff_SpawnAtTheirPoints_GiveMovementBack()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         host.Run("press G");
         Assert.Null(Engine.Find("Rock(Clone)"));
-        WorkerPanel.SetActive(true);
-        Do(host, "send Hero OnOptionSelected Staff", "press Alpha2");
+        host.Run("point Worker");
+        host.Run("click"); // the worker's panel shows
+        host.Run("send Hero OnOptionSelected Staff");
+        host.Run("press 2");
         Assert.True(MagicPanel.activeSelf && !WorkerPanel.activeSelf);
 
-        Has(Do(host, "press G", "wait 1.1", "hold W"), "[Sound] RockSpell");
+        host.Expect("press G", "[Sound] RockSpell");
+        host.Run("wait 1.1");
+        host.Run("hold W");
         var rock = Engine.Find("Rock(Clone)");
         Assert.True(rock.transform.position.y > 1f && rock.GetComponent<Rigidbody>().velocity.y > 0f);
         Assert.Equal(0f, HeroAt.z);
-        Do(host, "wait 1", "release W");
+        host.Run("wait 1");
+        host.Run("release W");
         Assert.True(HeroAt.z > 0.1f);
 
-        Do(host, "press E", "wait 1.1");
+        host.Run("press E");
+        host.Run("wait 1.1");
         Assert.Equal("FirePoint", Engine.Find("FireEffect(Clone)").transform.parent.name);
         host.Run("wait 5");
         Assert.Null(Engine.Find("FireEffect(Clone)"));
@@ -65,13 +61,17 @@ public class CombatTests
     [Fact]
     public void Job13_SpellEffects_WakeGemsOnce_BurnBranches_HitSpiders()
     {
-        var host = Goat(staff: true);
-        Sprint(host, "S", "2");
-        Has(Do(host, "press G", "wait 2.5"), "Dark Gem setaktif", "[Sound] DarkGemOn1", "Aktif edilen taş: DarkGem2");
-        Has(Do(host, "press E", "wait 2.5"), "Aktif edilen taş: DataGem1", "Particle effect played locally.");
+        var host = WithStaff();
+        host.Hold("LeftShift S", 2);
+        host.Run("press G");
+        host.Expect("wait 2.5", "Dark Gem setaktif", "[Sound] DarkGemOn1", "Aktif edilen taş: DarkGem2");
+        host.Run("press E");
+        host.Expect("wait 2.5", "Aktif edilen taş: DataGem1", "Particle effect played locally.");
         Assert.True(Engine.Find("DryBranchsBurnEffect").activeSelf);
-        Has(Do(host, "press R", "wait 2.5"), "[Sound] BranchesBurn", "Life Gem setaktif", "[Sound] LifeGemOn2");
-        Has(Do(host, "press T", "wait 2.5"), "Power stone setaktif", "[Sound] PowerGemOn1");
+        host.Run("press R");
+        host.Expect("wait 2.5", "[Sound] BranchesBurn", "Life Gem setaktif", "[Sound] LifeGemOn2");
+        host.Run("press T");
+        host.Expect("wait 2.5", "Power stone setaktif", "[Sound] PowerGemOn1");
         host.Run("wait 2");
         Assert.Null(Engine.Find("DryBranchsBlock"));
         Assert.True(Engine.Find("PowerGems/PowerGem2").activeSelf);
@@ -82,13 +82,15 @@ public class CombatTests
         var spider = Spawn(HeroAt + new Vector3(0, 0, -2.5f));
         host.Run("wait 0.1");
         float z = spider.transform.position.z;
-        Has(Do(host, "press G", "wait 1.2"), "Rock hit a spider. Damage: 20");
+        host.Run("press G");
+        host.Expect("wait 1.2", "Rock hit a spider. Damage: 20");
         Assert.True(spider.transform.position.z < z - 0.1f);
         host.Run("wait 2");
         int deaths = 0;
         System.Action<int> died = xp => deaths++;
         SpiderScript.OnSpiderDied += died;
-        Do(host, "press Q", "wait 1");
+        host.Run("press Q");
+        host.Run("wait 1");
         SpiderScript.OnSpiderDied -= died;
         Assert.Equal(1, deaths);
     }
@@ -96,33 +98,35 @@ public class CombatTests
     [Fact]
     public void Job14_SpiderWaves_Bite_DieForXp_AreRecalled()
     {
-        var host = Goat(staff: true);
-        Sprint(host, "S", "10");
-        Has(Do(host, "wait 8"), "[Sound] SpiderBite");
+        var host = WithStaff();
+        host.Hold("LeftShift S", 10);
+        host.Expect("wait 8", "[Sound] SpiderBite");
         Assert.InRange(Spiders.Count(g => g.activeSelf), 3, 8);
         // Crouching (the crouch clip's event): ignored for 4 s.
-        Do(host, "send Hero OnCrouchAnimationEvent", "wait 1");
-        Assert.DoesNotContain(Do(host, "wait 2.5"), l => l.Contains("SpiderBite"));
-        Has(Do(host, "wait 6"), "[Sound] SpiderBite");
+        host.Run("send Hero OnCrouchAnimationEvent");
+        host.Run("wait 1");
+        Assert.DoesNotContain(host.Do("wait 2.5"), l => l.Contains("SpiderBite"));
+        host.Expect("wait 6", "[Sound] SpiderBite");
 
-        Has(Do(host, "press E", "wait 2.2"), "Karakter 10 deneyim");
+        host.Run("press E");
+        host.Expect("wait 2.2", "Karakter 10 deneyim");
         Assert.Equal("100", Engine.Find("DamageIndicators").GetComponentInChildren<DamageIndicator>().text.text);
         Assert.NotEmpty(Engine.Find("XPOrbPool").GetComponentsInChildren<XPOrb>());
         host.Run("wait 5");
         Assert.Empty(Engine.Find("DamageIndicators").GetComponentsInChildren<DamageIndicator>());
 
-        Sprint(host, "W", "6");
+        host.Hold("LeftShift W", 6);
         Assert.DoesNotContain(Spiders, g => g.activeSelf);
     }
 
     [Fact]
     public void Job15_DarkSpider_Bites_GoesHome_DiesForTenXp()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var dark = DarkSpiderObject;
         var home = dark.transform.position;
         float health = HeroController.currentHealth;
-        Has(Do(host, "hold W", "wait 3", "release W", "wait 3"), "YOU TAKE DAMAGE: 20");
+        Assert.Contains(host.Hold("W", 3).Concat(host.Do("wait 3")), l => l.Contains("YOU TAKE DAMAGE: 20"));
         Assert.NotNull(Engine.Find("SpiderImpactEffect(Clone)"));
         Assert.Equal(health - 13f * host.Lines.Count(l => l.Contains("YOU TAKE DAMAGE")), HeroController.currentHealth);
 
@@ -130,30 +134,45 @@ public class CombatTests
         host.Run("wait 4");
         Assert.True((dark.transform.position - home).magnitude < 3f);
 
-        Has(Do(host, Enumerable.Repeat("send DarkSpider TakeDamageSpider 60.0", 3).ToArray()), "Spider Died!", "10 deneyim");
+        host.Expect("send DarkSpider TakeDamageSpider 500.0", "Spider Died!", "10 deneyim");
         Assert.Equal(10, HeroController.currentExp);
         host.Run("wait 1.1");
         Assert.Null(Engine.Find("DarkSpider"));
     }
 
     [Fact]
+    public void DarkSpider_WithNoGroundBelow_DoesNotChase()
+    {
+        var host = TestHost.Start("GoatScene");
+        host.Hold("W", 3); // in its reach: it comes
+        var lifted = DarkSpiderObject.transform.position + new Vector3(0, 3, 0);
+        DarkSpiderObject.transform.position = lifted; // by hand: the scene has ground everywhere
+        host.Run("wait 1");
+        Assert.Equal(lifted, DarkSpiderObject.transform.position);
+    }
+
+    [Fact]
     public void Job16_Mutant_Comes_Punches_TakesSwordDamage_Dies()
     {
-        var host = Goat();
-        Sprint(host, "S", "4.67");
-        Sprint(host, "D", "2.5");
+        var host = TestHost.Start("GoatScene");
+        host.Hold("LeftShift S", 4.67f);
+        host.Hold("LeftShift D", 2.5f);
         host.Run("wait 1");
         Assert.Equal(25f, Mutant.transform.position.x, 2);
-        Do(host, "hold D", "wait 0.5", "release D", "wait 4");
+        host.Hold("D", 0.5f);
+        host.Run("wait 4");
         Assert.InRange((Mutant.transform.position - HeroAt).magnitude, 2f, 3f);
         Assert.True(HeroController.currentHealth <= 1000f - 93f);
 
-        HeroLevelUp.chosenSword = true;
-        Has(Do(host, "press Alpha3", "hold Mouse0", "wait 1"), "Sword hit the mutant. Damage: 20", "TakeDamage Trigger");
+        host.Run("send Hero OnOptionSelected \"Sword\"");
+        host.Run("press 3");
+        host.Run("hold Mouse0");
+        host.Expect("wait 1", "Sword hit the mutant. Damage: 20", "TakeDamage Trigger");
         Assert.Equal(1f, Mutant.GetComponent<Animator>().GetLayerWeight(1));
         var number = Engine.LiveObjects().First(g => g.name == "DamageIndicator(Clone)" && g.transform.parent == null);
         Assert.Equal("20", number.GetComponent<DamageIndicator>().text.text);
-        Has(Do(host, "wait 10", "release Mouse0"), "Helal olsun Mutant");
+        host.Expect("wait 10", "Helal olsun Mutant");
+        host.Run("release Mouse0");
         Assert.False(Mutant.GetComponent<BoxCollider>().enabled);
         host.Run("wait 8");
         Assert.Null(Engine.Find("Mutant"));
@@ -162,34 +181,45 @@ public class CombatTests
     [Fact]
     public void Job21_Gun_TenShotsASecond_Reloads_ChecksTheLevel()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var ammo = TestHost.Get<TMPro.TextMeshProUGUI>("AmmoText");
-        int fired = Do(host, "hold Mouse0", "wait 1", "release Mouse0").Count(l => l.Contains("[Sound] GunShot"));
+        int fired = host.Hold("Mouse0", 1).Count(l => l.Contains("[Sound] GunShot"));
         Assert.InRange(fired, 9, 11);
         Assert.Equal("Bullet:" + (30 - fired) + "\nDamage:20", ammo.text);
         Assert.Equal(50f, Engine.Find("Bullet1(Clone)").GetComponent<Rigidbody>().velocity.z, 2);
 
-        Do(host, "hold Mouse0", "wait 3");
+        host.Run("hold Mouse0");
+        host.Run("wait 3");
         Assert.StartsWith("Bullet:0", ammo.text);
-        Assert.DoesNotContain(Do(host, "wait 0.5", "release Mouse0"), l => l.Contains("GunShot"));
-        Has(Do(host, "press F", "wait 0.2"), "Reload started", "[Sound] GunReload");
+        Assert.DoesNotContain(host.Do("wait 0.5"), l => l.Contains("GunShot"));
+        host.Run("release Mouse0");
+        host.Expect("press F", "Reload started", "[Sound] GunReload");
+        host.Run("wait 0.2");
         Assert.StartsWith("Bullet:0", ammo.text);
-        Has(Do(host, "wait 0.15"), "Reload finished");
+        host.Expect("wait 0.15", "Reload finished");
         Assert.StartsWith("Bullet:30", ammo.text);
 
-        Has(Do(host, "send Gun ChangeBulletPrefab 3"), "ChangeBulletPrefab called with level: 3", "New bullet damage: 35");
+        host.Run("point Worker");
+        host.Run("click"); // the worker selected: no shots
+        Assert.DoesNotContain(host.Hold("Mouse0", 0.5f), l => l.Contains("GunShot"));
+        host.Run("mouse 960 100");
+        host.Run("click");
+        host.Run("wait 0.2");
+        Assert.DoesNotContain(host.Do("ui InventoryButton"), l => l.Contains("GunShot")); // over UI: none
+
+        host.Expect("send Gun ChangeBulletPrefab 3", "ChangeBulletPrefab called with level: 3", "New bullet damage: 35");
         Assert.Equal(0.08f, Gun.timeBetweenShots);
-        Has(Do(host, "send Gun ChangeBulletPrefab 5"), "[Warning] ChangeBulletPrefab: Invalid level value! Level: 5");
-        Do(host, "hold Mouse0", "wait 0.2", "release Mouse0");
+        host.Expect("send Gun ChangeBulletPrefab 5", "[Warning] ChangeBulletPrefab: Invalid level value! Level: 5");
+        host.Hold("Mouse0", 0.2f);
         Assert.NotNull(Engine.Find("Bullet2(Clone)"));
     }
 
     [Fact]
     public void Spells_OneAtATime_CooldownFillIsRemainingOverFull_AndBlocksTheKey()
     {
-        var host = Goat(staff: true);
+        var host = WithStaff();
         var s = SkillScript;
-        var sounds = Do(host, "press E", "press G", "press T", "press R", "press Q", "wait 2").Where(l => l.StartsWith("[Sound]"));
+        var sounds = new[] { "press E", "press G", "press T", "press R", "press Q", "wait 2" }.SelectMany(host.Do).Where(l => l.StartsWith("[Sound]"));
         Assert.Equal(new[] { "[Sound] FireSpell" }, sounds.Select(l => l.Substring(0, l.IndexOf(" at"))).ToArray());
         Assert.Equal(0f, s.rockcooldownImage.fillAmount + s.electriccooldownImage.fillAmount + s.raincooldownImage.fillAmount + s.firingcooldownImage.fillAmount);
         Assert.InRange(s.firecooldownImage.fillAmount, 0.89f, 0.9f);
@@ -197,21 +227,23 @@ public class CombatTests
         Assert.InRange(s.firecooldownImage.fillAmount, 0.74f, 0.76f);
         host.Run("wait 10");
         Assert.InRange(s.firecooldownImage.fillAmount, 0.24f, 0.26f);
-        Assert.DoesNotContain(Do(host, "press E", "wait 1.5"), l => l.Contains("FireSpell"));
+        Assert.DoesNotContain(host.Do("press E").Concat(host.Do("wait 1.5")), l => l.Contains("FireSpell"));
         host.Run("wait 4");
         Assert.Equal(0f, s.firecooldownImage.fillAmount);
-        Has(Do(host, "press E", "wait 1.1"), "[Sound] FireSpell");
+        host.Run("press E");
+        host.Expect("wait 1.1", "[Sound] FireSpell");
     }
 
     [Fact]
     public void DamageOverTime_StopsWhenTheTargetLeaves()
     {
-        var host = Goat(staff: true);
+        var host = WithStaff();
         var spider = Spawn(new Vector3(0, 0, 4));
         int hits = 0;
         System.Action<Vector3, float> hurt = (p, d) => hits++;
         SpiderScript.OnSpiderDamaged += hurt;
-        Do(host, "press R", "wait 3.6");
+        host.Run("press R");
+        host.Run("wait 3.6");
         Assert.Equal(2, hits);
         spider.transform.position = new Vector3(45, 0, 4);
         host.Run("wait 3");
@@ -222,9 +254,9 @@ public class CombatTests
     [Fact]
     public void SpiderPool_ReusedUpToTheCap_RecalledWhenFar()
     {
-        var host = Goat();
-        HeroController.defense = 1000f;
-        Hero.transform.position = new Vector3(0, 0, -55);
+        var host = TestHost.Start("GoatScene");
+        HeroController.defense = 1000f; // by hand: the hero must outlive 30 s of bites
+        Hero.transform.position = new Vector3(0, 0, -55); // by hand, as the later moves: the rule is the pool's, not the walk's
         host.Run("wait 20");
         Assert.Equal((10, 8), (Spiders.Length, Spiders.Count(g => g.activeSelf)));
 
@@ -235,7 +267,7 @@ public class CombatTests
         host.Run("wait 12");
         Assert.Equal((10, 8), (Spiders.Length, Spiders.Count(g => g.activeSelf)));
 
-        // Hero off the ground: they walk home.
+        // Hero off the ground (no jump lasts 3 s, so lifted by hand): they walk home.
         Hero.GetComponent<CharacterController>().enabled = false;
         Hero.transform.position = new Vector3(0, 10, -55);
         host.Run("wait 3");
@@ -249,7 +281,7 @@ public class CombatTests
     [Fact]
     public void Mutant_DistanceBands()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var anim = Mutant.GetComponent<Animator>();
         string State() => string.Join(",", new[] { "isWalking", "isSprintRun", "isAttack", "isAttack1", "isCheering" }.Where(anim.GetBool));
         foreach (var (dist, state) in new[] { (12f, ""), (10.5f, "isSprintRun"), (6f, "isWalking"), (2.5f, "isAttack"), (1.5f, "isAttack1") })
@@ -268,7 +300,7 @@ public class CombatTests
         host.Run("send Mutant MutantAttackHookPunchEvent");
         host.Run("send Mutant MutantAttackEvent");
         Assert.Equal(health - 43f - 93f, HeroController.currentHealth);
-        HeroController.playerDead = true;
+        host.Run("send Hero TakeDamageCharacter 5000.0");
         host.Run("wait 0.02");
         Assert.Equal("isCheering", State());
     }

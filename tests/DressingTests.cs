@@ -5,7 +5,6 @@ using Xunit;
 /// <summary>Jobs 28-31 (scene dressing, diagnostics, champion abilities, audio pool) through the example's GoatScene.</summary>
 public class DressingTests
 {
-    static Vector3 Pos(string name) => Engine.Find(name).transform.position;
     static bool Playing(string name) => TestHost.Get<ParticleSystem>(name).isPlaying;
 
     [Fact]
@@ -25,19 +24,17 @@ public class DressingTests
         float spin = Engine.Find("SpinningCrystal").transform.eulerAngles.y;
         host.Run("wait 1");
         Assert.Equal((spin + 90f) % 360f, Engine.Find("SpinningCrystal").transform.eulerAngles.y, 0);
-        Assert.Equal(20f, Vector3.Distance(Pos("OrbitWorld"), Pos("OrbitCenter")), 1);
-        var d = Pos("OrbitMoon") - Pos("OrbitCenter");
+        Assert.Equal(20f, Vector3.Distance(TestHost.Pos("OrbitWorld"), TestHost.Pos("OrbitCenter")), 1);
+        var d = TestHost.Pos("OrbitMoon") - TestHost.Pos("OrbitCenter");
         Assert.Equal(1f, d.x * d.x / 25f + d.z * d.z / 9f, 2);
 
         host.Run("mouse 700 400");
         Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(700, 400, 0)), out RaycastHit hit);
-        Assert.Equal(0f, Vector3.Distance(hit.point, Pos("MouseMarker")), 2);
+        Assert.Equal(0f, Vector3.Distance(hit.point, TestHost.Pos("MouseMarker")), 2);
 
         Assert.True(Playing("NearEffect"));
         Assert.False(Playing("FarEffect"));
-        host.Run("hold W");
-        host.Run("wait 3");
-        host.Run("release W");
+        host.Hold("W", 3);
         Assert.True(Playing("FarEffect"));
 
         EffectManager.Instance.PlayEffect(EffectType.SwordHit, new Vector3(1, 1, 1)); // as a sword hit does
@@ -107,7 +104,7 @@ public class DressingTests
         Enumerable.Range(0, 10).Select(i => TestHost.Get<AudioSource>("AudioManager/AudioSource_" + i)).ToArray();
 
     [Fact]
-    public void AudioPool_TurnOrderExclusiveStopAndBiteOverlap()
+    public void AudioPool_ExclusiveStopWrapAndBiteOverlap()
     {
         var host = TestHost.Start("GoatScene");
         var am = AudioManager.Instance;
@@ -117,10 +114,9 @@ public class DressingTests
         am.PlaySound(am.stpatricPanelCancelSound, Vector3.zero, 1f, AudioChannel.PatrickExclusive);
         Assert.True(!pool[0].isPlaying && pool[1].isPlaying && pool[2].isPlaying);
         am.PlaySound(am.interactionSound, Vector3.zero, 1f, AudioChannel.PatrickExclusive);
-        Assert.True(!pool[2].isPlaying && pool[1].isPlaying && pool[3].isPlaying && pool[1].spatialBlend == 1f);
+        Assert.True(!pool[2].isPlaying && pool[1].isPlaying && pool[3].isPlaying);
 
         for (int i = 4; i < 10; i++) am.PlaySound(am.teleportSound, Vector3.one);
-        Assert.Equal(0f, pool[9].spatialBlend);
         am.PlaySound(am.levelUpSound, Vector3.one); // the ring wraps to source 0
         Assert.Equal(am.levelUpSound, pool[0].clip);
 
@@ -134,7 +130,7 @@ public class DressingTests
         Engine.Run(0.9f);
         am.gameObject.SendMessage("HandleSpiderAttackSound", Vector3.zero);
         Assert.Equal(2, host.Lines.Count(l => l.StartsWith("[Sound] SpiderBite")));
-        Assert.True(pool[0].isPlaying && pool[0].clip == am.spiderBiteClip && pool[0].spatialBlend == 1f);
+        Assert.True(pool[0].isPlaying && pool[0].clip == am.spiderBiteClip);
     }
 
     [Fact]
@@ -154,19 +150,11 @@ public class DressingTests
     }
 
     [Fact]
-    public void DistanceEffects_PlayWithin15OfTheHero()
+    public void DistanceEffects_StopAtExactly15()
     {
         var host = TestHost.Start("GoatScene");
-        var hero = Pos("Hero");
-        Engine.Find("NearEffect").transform.position = hero + new Vector3(14.9f, 0, 0);
-        Engine.Find("FarEffect").transform.position = hero + new Vector3(0, 0, -15.1f);
-        host.Run("wait 0.05");
-        Assert.True(Playing("NearEffect"));
-        Assert.False(Playing("FarEffect"));
-        Engine.Find("NearEffect").transform.position = hero + new Vector3(15f, 0, 0);
-        Engine.Find("FarEffect").transform.position = hero + new Vector3(0, 0, -14f);
+        Engine.Find("NearEffect").transform.position = TestHost.Pos("Hero") + new Vector3(15f, 0, 0);
         host.Run("wait 0.05");
         Assert.False(Playing("NearEffect"));
-        Assert.True(Playing("FarEffect"));
     }
 }

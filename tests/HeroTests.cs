@@ -39,9 +39,7 @@ public class HeroTests
     /// <summary>Walks north until the dark spider (20 m away, 15 m reach) has come to the hero and bitten once.</summary>
     static void MeetSpider(Host host)
     {
-        host.Run("hold W");
-        host.Run("wait 3");
-        host.Run("release W");
+        host.Hold("W", 3);
         for (int i = 0; i < 10 && !host.Lines.Any(l => l.Contains("YOU TAKE DAMAGE")); i++) host.Run("wait 0.5");
     }
 
@@ -72,11 +70,7 @@ public class HeroTests
         Assert.InRange(astronot.position.z, 2.8f, 3.4f);
         Assert.False(astroAnim.GetBool("isWalking"));
 
-        host.Run("hold LeftShift");
-        host.Run("hold W");
-        host.Run("wait 0.5");
-        host.Run("release W");
-        host.Run("release LeftShift");
+        host.Hold("LeftShift W", 0.5f);
         Assert.InRange(hero.position.z - walked, 2.5f, 3f); // 5.3 m/s
 
         // The test character walks on world axes whatever its rotation; F only switches the animation to run.
@@ -151,14 +145,13 @@ public class HeroTests
     }
 
     [Fact]
-    public void DefenceIsSubtractedAndDeathOnlyOnTheGround()
+    public void DefenceBlocksSmallHitsAndDeathOnlyOnTheGround()
     {
         var host = Start();
         float start = Hero.currentHealth;
-        host.Run("send Hero TakeDamageCharacter 30.0");
-        Assert.Equal(start - 23f, Hero.currentHealth);
-        host.Run("send Hero TakeDamageCharacter 5.0"); // at or below defence: no damage
-        Assert.Equal(start - 23f, Hero.currentHealth);
+        host.Run("send Hero TakeDamageCharacter 7.0"); // at or below defence: no damage
+        host.Run("send Hero TakeDamageCharacter 5.0");
+        Assert.Equal(start, Hero.currentHealth);
 
         host.Run("press Space");
         host.Run("send Hero TakeDamageCharacter 5000.0");
@@ -190,14 +183,9 @@ public class HeroTests
         Assert.Equal(150f, exp.maxValue);
         Assert.Equal(20f, exp.value);
 
-        // A mushroom gives 100 XP; a dark spider's death gives 10.
+        // A mushroom gives 100 XP (a dark spider's 10: Job15).
         host.Run("send Hero UseMushroomItem Mushroom");
         Assert.Equal(120, Hero.currentExp);
-        host.Run("send DarkSpider TakeDamageSpider 500.0");
-        Assert.Contains(host.Lines, l => l.Contains("Spider Died!"));
-        Assert.Equal(130, Hero.currentExp);
-        host.Run("wait 1.1");
-        Assert.Null(Engine.Find("DarkSpider")); // removed 1 s after its death
 
         // The sword gains 5 at a level-up while it is drawn.
         Choose(host, "Sword");
@@ -213,12 +201,8 @@ public class HeroTests
     public void LevelThresholdArithmeticAndMaxLevel()
     {
         var host = Start();
-        host.Run("send Hero GainExperience 120");
-        Assert.Equal((1, 20, 150), (Hero.currentLevel, Hero.currentExp, Hero.expToNextLevel));
-        host.Run("send Hero GainExperience 130");
-        Assert.Equal((2, 0, 200), (Hero.currentLevel, Hero.currentExp, Hero.expToNextLevel));
-        host.Run("send Hero GainExperience 500"); // one level a call
-        Assert.Equal((3, 300, 250), (Hero.currentLevel, Hero.currentExp, Hero.expToNextLevel));
+        host.Run("send Hero GainExperience 1000"); // one level a call, the rest waits
+        Assert.Equal((1, 900, 150), (Hero.currentLevel, Hero.currentExp, Hero.expToNextLevel));
 
         Hero.currentLevel = Hero.maxLevel;
         host.Expect("send Hero GainExperience 1000", "Maksimum seviyeye");

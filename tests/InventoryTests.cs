@@ -8,14 +8,6 @@ public class InventoryTests
 {
     const string Slot = "ItemSlots/ItemSlot(Clone)";
 
-    static Host Goat()
-    {
-        foreach (var k in new[] { KeyCode.A, KeyCode.D, KeyCode.W, KeyCode.LeftShift }) Input.SetKey(k, false);
-        var host = TestHost.Start("GoatScene");
-        host.Run("wait 0.1");
-        return host;
-    }
-
     static void Add(Host host, string item, int times = 1)
     {
         for (int i = 0; i < times; i++) host.Run("send InventoryManager AddItemToInventory " + item);
@@ -26,7 +18,7 @@ public class InventoryTests
     [Fact]
     public void Job8_UsingItems_EachItemActsAndTheSlotEmpties()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var hero = GoatScene.HeroController;
         host.Run("ui InventoryButton");
         Add(host, "Potion", 3);
@@ -59,12 +51,11 @@ public class InventoryTests
         Ch40Controller.OnStoneUsed -= onStone;
         Assert.Equal("PowerStone", stone.itemName);
 
-        host.Run("hold W"); // toward the dark spider, which then comes close
-        host.Run("wait 3");
-        host.Run("release W");
+        host.Hold("W", 3); // toward the dark spider, which then comes close
         Add(host, "DavutRing");
         host.Run("ui " + Slot);
         host.Expect("wait 1.5", "spider pushed used.");
+        Assert.True(GoatScene.DarkSpiderObject.GetComponent<Rigidbody>().velocity.z > 1f); // pushed away, north
         Assert.True(hero.usedDavutRing);
         Assert.All(Slots(), s => Assert.Null(s.currentItem));
     }
@@ -72,12 +63,8 @@ public class InventoryTests
     [Fact]
     public void Job9_Inventory_PickupsPanelKeysAndSaveOnQuit()
     {
-        var host = Goat();
-        host.Run("hold LeftShift");
-        host.Run("hold A");
-        host.Run("wait 1.3"); // through both potions, the mushroom and the farm
-        host.Run("release A");
-        host.Run("release LeftShift");
+        var host = TestHost.Start("GoatScene");
+        host.Hold("LeftShift A", 1.3f); // through both potions, the mushroom and the farm
         Assert.Contains(host.Lines, l => l.StartsWith("[Sound] Pickup"));
         Assert.False(Engine.Find("FarmPickup").activeSelf);
         Assert.Equal(2, Slots()[0].itemCount);
@@ -102,7 +89,7 @@ public class InventoryTests
     [Fact]
     public void Job10_ResourceInventory_FarmClickNeedsTen()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         Add(host, "Farm", 9);
         Add(host, "Gold");
         host.Expect("screen", "ResourceCount: text=\"9\"", "ResourceCount: text=\"1\"");
@@ -120,7 +107,7 @@ public class InventoryTests
     [Fact]
     public void Job11_SecondInventory_StacksDrainsTotalsAndRefreshes()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         host.Run("ui SecondInventoryButton");
         host.Expect("show SecondInventoryPanel", "SecondInventoryPanel active");
         var bag = GoatScene.SecondInventory;
@@ -141,10 +128,8 @@ public class InventoryTests
     [Fact]
     public void Job26_Save_QuitWritesResetDeletes()
     {
-        var host = Goat();
-        host.Run("hold D");
-        host.Run("wait 1");
-        host.Run("release D");
+        var host = TestHost.Start("GoatScene");
+        host.Hold("D", 1);
         host.Run("send Hero GainExperience 30");
         var file = Path.Combine(Application.persistentDataPath, "savefile.json");
         host.Run("quit");
@@ -166,7 +151,7 @@ public class InventoryTests
     [Fact]
     public void SlotInventory_StacksToTenThenRefusesWhenFull()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         Add(host, "Potion", 11);
         Assert.Equal(new[] { 10, 1 }, Slots().Take(2).Select(s => s.itemCount));
         host.Run("press U");
@@ -181,7 +166,7 @@ public class InventoryTests
     [Fact]
     public void ResourceTypes_GoToTheResourceInventoryAndAreNotUsedFromSlots()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         Add(host, "Gold", 2);
         Add(host, "Sack");
         Assert.Equal(new[] { 0, 2, 1 }, GoatScene.ResourceInventory.slotDataList.Select(s => s.itemCount));
@@ -193,22 +178,20 @@ public class InventoryTests
     [Fact]
     public void EmptySlotClicks_DoNothing()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         host.Run("ui InventoryButton");
         Assert.DoesNotContain(host.Do("ui " + Slot), l => l.Contains("kullan") || l.Contains("used"));
         Assert.Equal(0, Slots()[0].itemCount);
         host.Run("ui SecondInventoryButton");
         var empty = Engine.Find("SecondSlots").GetComponentsInChildren<SC2InventorySlot>()[2];
         Assert.Null(empty.GetSlotData());
-        int mark = host.Lines.Count;
-        empty.GetComponent<UnityEngine.UI.Button>().Click(); // the third slot has no item
-        Assert.Equal(new[] { "[Log] Slot clicked!" }, host.Lines.Skip(mark));
+        Assert.Equal(new[] { "[Log] Slot clicked!" }, host.Do("ui SecondSlot(Clone)#3"));
     }
 
     [Fact]
     public void InventoryJson_RoundTripsItemsAndEmptySlots()
     {
-        Goat();
+        TestHost.Start("GoatScene");
         var db = Engine.Find("InventoryManager").GetComponent<ItemDataBase>();
         var items = GoatScene.Items;
         db.SaveInventory(new[] { items["Sword"], null, items["Key"] });
@@ -224,7 +207,7 @@ public class InventoryTests
     [Fact]
     public void SaveFile_LoadGameRestoresWhatSaveGameWrote()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var hero = GoatScene.HeroController;
         hero.transform.position = new Vector3(3, 0, 4);
         hero.currentHealth = 700; hero.currentExp = 40; hero.currentLevel = 2; hero.hasUsedHat = true;

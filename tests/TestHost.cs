@@ -16,6 +16,7 @@ public static class TestHost
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
         var host = new Host();
         Scenes.RegisterAll();
+        UnityEngine.Random.InitState(1); // repeatable spawn positions
         host.Run("scene " + scene);
         return host;
     }
@@ -36,6 +37,18 @@ public static class TestHost
             Assert.True(lines.Any(l => l.Contains(t)), "'" + command + "' printed no '" + t + "':\n" + string.Join("\n", lines));
         return lines;
     }
+
+    /// <summary>Holds the keys (space-separated) for that much game time, then releases them; returns what was printed.</summary>
+    public static string[] Hold(this Host host, string keys, float seconds)
+    {
+        int mark = host.Lines.Count;
+        foreach (var k in keys.Split(' ')) host.Run("hold " + k);
+        host.Run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        foreach (var k in keys.Split(' ')) host.Run("release " + k);
+        return host.Lines.Skip(mark).ToArray();
+    }
+
+    public static Vector3 Pos(string name) => Engine.Find(name).transform.position;
 
     public static T Get<T>(string name) where T : Component
     {

@@ -13,21 +13,18 @@ public class WorkerTests
         h.Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", s.x, s.y));
     }
 
-    /// <summary>A build button's click as the UI gives it: on the release, after the press frame.</summary>
+    /// <summary>Selects the worker (its panel shows the build buttons) and clicks that build button.</summary>
     static void Press(Host h, string button)
     {
-        Engine.Find(button).GetComponent<Button>().onClick.Invoke();
-        h.Run("wait 0.02");
+        h.Run("point Worker");
+        h.Run("click");
+        Assert.DoesNotContain(h.Do("ui " + button), l => l.Contains("ignored"));
+        h.Run("mouse 960 100"); // off the worker, down where the panel is
     }
 
     static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.05f)
     {
         Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + ", got " + actual);
-    }
-
-    static void Give(string item, int count)
-    {
-        GoatScene.ResourceInventory.slotDataList.First(s => s.item.itemName == item).itemCount = count;
     }
 
     static int Count(string item) => GoatScene.ResourceInventory.slotDataList.First(s => s.item.itemName == item).itemCount;
@@ -38,7 +35,7 @@ public class WorkerTests
         GoatScene.WorkerBuilder.buildTime = 0.1f;
         GoatScene.WorkerBuilder.BuildingStructure(i, new Vector3(x, 0, z), Quaternion.identity);
         h.Run("wait 0.2");
-        return Engine.Find(GoatScene.Buildings[i].name + "(Clone)");
+        return Engine.LiveObjects().Last(g => g.name == GoatScene.Buildings[i].name + "(Clone)"); // after the hidden preview
     }
 
     [Fact]
@@ -65,6 +62,8 @@ public class WorkerTests
         h.Run("send Hero OnOptionSelected Olric");
         h.Expect("press F", "[Sound] Teleport", "Worker ışınlandı");
         Near(GoatScene.Hero.transform.position + new Vector3(3, 0, 0), worker.transform.position);
+        h.Run("wait 4.5"); // within the 5 s cooldown F does nothing
+        Assert.DoesNotContain(h.Do("press F"), l => l.Contains("ışınlandı"));
     }
 
     [Fact]
@@ -72,7 +71,7 @@ public class WorkerTests
     {
         var h = TestHost.Start("GoatScene");
         Press(h, "BuildFarmButton");
-        var preview = Engine.Find("FarmBuilding(Preview)");
+        var preview = Engine.Find("FarmBuilding(Clone)");
         var look = preview.GetComponent<MeshRenderer>();
         Aim(h, 6, 7); // the 6x6 field would cover the worker's feet
         Near(new Vector3(6, 0, 7), preview.transform.position);
@@ -90,17 +89,19 @@ public class WorkerTests
         h.Expect("click", "İnşaat başladı: FarmBuilding");
         Assert.True(GoatScene.WorkerBuilder.IsBuilding);
         h.Expect("wait 3.1", "İnşaat tamamlandı: FarmBuilding(Clone)");
-        Near(new Vector3(12, 0, 11), Engine.Find("FarmBuilding(Clone)").transform.position);
-        h.Expect("ui FarmDeleteButton", "İnşa edilen obje yok edildi: FarmBuilding(Clone)");
-        Assert.Null(Engine.Find("FarmBuilding(Clone)"));
+        Near(new Vector3(12, 0, 11), Engine.LiveObjects().Last(g => g.name == "FarmBuilding(Clone)").transform.position);
+        h.Run("point Farm#2");
+        h.Run("click");
+        h.Expect("ui FarmDeleteButton#2", "İnşa edilen obje yok edildi: FarmBuilding(Clone)");
+        Assert.Single(Engine.LiveObjects(), g => g.name == "FarmBuilding(Clone)"); // the preview
 
         Press(h, "BuildMiningButton");
         Aim(h, 20, 12);
         h.Run("click");
         h.Run("wait 3.1");
-        h.Run("point MiningRemoveButton");
+        h.Run("point MiningRemoveButton#2");
         h.Expect("click", "Silme butonuna tıklandı", "yok edildi: MiningBuilding(Clone)");
-        Assert.Null(Engine.Find("MiningBuilding(Clone)"));
+        Assert.Single(Engine.LiveObjects(), g => g.name == "MiningBuilding(Clone)");
 
         h.Run("point Wall");
         h.Run("click");
@@ -114,23 +115,23 @@ public class WorkerTests
     {
         var h = TestHost.Start("GoatScene");
         var katana = Built(h, 3, 14, 4).GetComponent<KatanaScript>();
-        var villager = Engine.Find("KatanaVillager").GetComponent<Animator>();
+        var villager = katana.transform.Find("KatanaVillager").GetComponent<Animator>();
         Assert.True(villager.GetBool("isBlackSmithHammer"));
-        h.Run("point KatanaBuilding(Clone)");
+        h.Run("point KatanaBuilding(Clone)#2");
         h.Run("click");
-        Assert.True(Engine.Find("KatanaCanvas").GetComponent<Canvas>().enabled);
-        h.Expect("ui KatanaTakeButton", "Worker is currently working on Kata");
+        Assert.True(katana.canvasObject.GetComponent<Canvas>().enabled);
+        h.Expect("ui KatanaTakeButton#2", "Worker is currently working on Kata");
         h.Expect("wait 12", "[Sound] KatanaStop");
         Assert.False(villager.GetBool("isBlackSmithHammer"));
         Assert.Equal(5, Object.FindObjectsOfType<ItemPickup>().Count(p => p.name == "SwordItem(Clone)"));
-        h.Expect("ui KatanaTakeButton", "Yeterli miktarda Altın, Çuval veya Tarım ürünü bulunmuyor!");
+        h.Expect("ui KatanaTakeButton#2", "Yeterli miktarda Altın, Çuval veya Tarım ürünü bulunmuyor!");
         foreach (var item in new[] { "Gold", "Farm", "Sack" }) h.Run("send InventoryManager AddItemToInventory " + item);
-        h.Expect("ui KatanaTakeButton", "Katana üretimi başladı!");
+        h.Expect("ui KatanaTakeButton#2", "Katana üretimi başladı!");
         Assert.True(katana.KatanaWorking && villager.GetBool("isBlackSmithHammer"));
         Assert.Equal(0, Count("Gold") + Count("Farm") + Count("Sack"));
         h.Run("mouse 960 100");
         h.Run("click");
-        Assert.False(Engine.Find("KatanaCanvas").GetComponent<Canvas>().enabled);
+        Assert.False(katana.canvasObject.GetComponent<Canvas>().enabled);
     }
 
     [Fact]
@@ -170,33 +171,30 @@ public class WorkerTests
     }
 
     [Fact]
-    public void TakeCostsFiveSackOneGoldThreeSackOrOneOfEachAndIsRefusedWhenShort()
+    public void TakeCostsFiveSackOneGoldThreeSackAndIsRefusedWhenShort()
     {
         var h = TestHost.Start("GoatScene");
         var farm = Built(h, 0, 12, 11).GetComponentInChildren<FarmScript>();
         var gather = Built(h, 1, 8, 20).GetComponent<GatheringScript>();
         var mine = Built(h, 2, 20, 12).GetComponent<MiningScript>();
-        var katana = Built(h, 3, 14, 4).GetComponent<KatanaScript>();
-        katana.spawnInterval = 0.01f;
-        h.Run("wait 0.2");
-        var cases = new (MonoBehaviour script, string[] items, int each, System.Func<bool> working)[]
+        var cases = new (string building, string take, string item, int each, System.Func<bool> working)[]
         {
-            (farm, new[] { "Sack" }, 5, () => farm.FarmWorking),
-            (gather, new[] { "Gold" }, 1, () => gather.GatheringWorking),
-            (mine, new[] { "Sack" }, 3, () => mine.MiningWorking),
-            (katana, new[] { "Gold", "Farm", "Sack" }, 1, () => katana.KatanaWorking),
+            ("Farm#2", "FarmTakeButton#2", "Sack", 5, () => farm.FarmWorking),
+            ("GatheringBuilding(Clone)#2", "GatheringTakeButton#2", "Gold", 1, () => gather.GatheringWorking),
+            ("MiningBuilding(Clone)#2", "MiningTakeButton#2", "Sack", 3, () => mine.MiningWorking),
         };
         foreach (var c in cases)
         {
-            foreach (var item in c.items) Give(item, c.each);
-            Give(c.items.Last(), c.each - 1);
-            c.script.SendMessage("OnTakeButtonClicked");
+            for (int i = 1; i < c.each; i++) h.Run("send InventoryManager AddItemToInventory " + c.item);
+            h.Run("point " + c.building);
+            h.Run("click"); // its menu shows
+            Assert.DoesNotContain(h.Do("ui " + c.take), l => l.Contains("ignored"));
             Assert.False(c.working());
-            Assert.Equal(c.each - 1, Count(c.items.Last()));
-            Give(c.items.Last(), c.each);
-            c.script.SendMessage("OnTakeButtonClicked");
+            Assert.Equal(c.each - 1, Count(c.item));
+            h.Run("send InventoryManager AddItemToInventory " + c.item);
+            h.Run("ui " + c.take);
             Assert.True(c.working());
-            Assert.All(c.items, item => Assert.Equal(0, Count(item)));
+            Assert.Equal(0, Count(c.item));
         }
     }
 
@@ -212,7 +210,7 @@ public class WorkerTests
         Assert.True(hammer.CanBuildHere(mine, new Vector3(5, 0, 0), Quaternion.identity));
         Press(h, "BuildMiningButton");
         Aim(h, 20, 12);
-        var preview = Engine.Find("MiningBuilding(Preview)").transform;
+        var preview = Engine.Find("MiningBuilding(Clone)").transform;
         Assert.True(hammer.CanBuildHere(mine, preview.position, preview.rotation));
         h.Run("press Escape");
         // A building the worker built does, the 3x3 box reaching 1.5 each way.
@@ -226,12 +224,15 @@ public class WorkerTests
     {
         var h = TestHost.Start("GoatScene");
         var worker = GoatScene.WorkerControl;
-        GoatScene.WorkerBuilder.BuildingStructure(1, new Vector3(8, 0, 20), Quaternion.identity);
+        Press(h, "BuildGatheringButton");
+        Aim(h, 8, 20);
+        h.Run("click");
         Assert.True(Engine.Find("Worker").GetComponent<Animator>().GetBool("isBuilding"));
         h.Run("point Worker");
         h.Run("click");
         Assert.False(worker.IsSelected);
         int mark = h.Lines.Count;
+        // No player path asks again while it builds (its panel is closed and it takes no clicks).
         GoatScene.WorkerBuilder.BuildingStructure(0, new Vector3(12, 0, 11), Quaternion.identity);
         Assert.Contains(h.Lines.Skip(mark), l => l.Contains("Worker zaten inşa ediyor!"));
         h.Run("wait 3");

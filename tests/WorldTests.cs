@@ -6,43 +6,21 @@ using Xunit;
 /// <summary>Jobs 17, 22-25 and 27 through the example's GoatScene, then the rules they rest on.</summary>
 public class WorldTests
 {
-    static Host Goat()
-    {
-        foreach (var k in new[] { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D, KeyCode.C, KeyCode.LeftShift }) Input.SetKey(k, false);
-        return TestHost.Start("GoatScene");
-    }
-
-    static void Walk(Host host, string keys, float seconds)
-    {
-        foreach (var k in keys.Split(' ')) host.Run("hold " + k);
-        host.Run("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        foreach (var k in keys.Split(' ')) host.Run("release " + k);
-    }
-
     static void Place(Host host, float x, float z)
     {
         GoatScene.Hero.transform.position = new Vector3(x, 0, z);
         host.Run("wait 0.1");
     }
 
-    static void WalkInto(Host host, string key)
-    {
-        host.Run("hold " + key);
-        host.Run("wait 1.2");
-        host.Run("release " + key);
-    }
-
-    static Vector3 Pos(string name) => Engine.Find(name).transform.position;
-
     [Fact]
     public void Job17_Missions_LockedRowIgnored_AcceptedFindCompletesAndUnlocks()
     {
-        var host = Goat();
-        host.Expect("ui MissionRow3/DetailButton", "ignored (not interactable)");
-        host.Expect("send MissionRow3/DetailButton OnDetailButtonClick", "Görev kilitli, detaylara erişilemiyor.");
+        var host = TestHost.Start("GoatScene");
+        host.Expect("ui DetailButton#3", "ignored (not interactable)");
+        host.Expect("send DetailButton#3 OnDetailButtonClick", "Görev kilitli, detaylara erişilemiyor.");
         Assert.Null(Engine.Find("MissionDetailsPanel(Clone)"));
 
-        host.Run("ui MissionRow1/DetailButton");
+        host.Expect("ui DetailButton#1", "Content Size Updated"); // the description scrolls in a content sized to it
         host.Expect("show MissionStatusText", "Mission Available");
         host.Expect("show MissionTitleText", "Find the Rose");
         host.Expect("ui MissionAcceptButton", "[Sound] MissionAccept", "Görev başladı");
@@ -55,7 +33,7 @@ public class WorldTests
         host.Run("release W");
         Assert.Null(Engine.Find("LostRose"));
         Assert.Equal(1, GoatScene.HeroController.currentLevel);
-        Assert.True(TestHost.Get<Button>("MissionRow3/DetailButton").interactable);
+        host.Expect("show DetailButton#3", "interactable=True");
         host.Run("wait 0.1");
         Assert.Null(GoatScene.Missions.currentMission);
     }
@@ -63,20 +41,20 @@ public class WorldTests
     [Fact]
     public void MissionRules_FailReaccept_PersistentTarget_RewardOnlyForCurrent()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var bell = GoatScene.BellMission;
         var rose = GoatScene.RoseMission;
         var hero = GoatScene.HeroController;
         bell.CompleteMission();
         Assert.False(bell.isCompleted); // not accepted yet
 
-        host.Run("ui MissionRow2/DetailButton");
+        host.Run("ui DetailButton#2");
         host.Run("ui MissionAcceptButton");
         Assert.True(bell.isAccepted);
         host.Expect("wait 5.2", "[Sound] MissionDefeated", "Görev başarısız oldu ve tekrar kabul edilebilir.");
         Assert.False(bell.isAccepted || bell.isCompleted);
 
-        host.Run("ui MissionRow2/DetailButton");
+        host.Run("ui DetailButton#2");
         host.Expect("show MissionStatusText", "Mission Available");
         host.Expect("ui MissionAcceptButton", "Görev başladı");
         int exp = hero.currentExp;
@@ -88,7 +66,7 @@ public class WorldTests
         Assert.True(bell.isCompleted);
         Assert.Equal(exp + 50, hero.currentExp);
         Assert.True(Engine.Find("GoatBell").activeSelf);
-        host.Run("ui MissionRow2/DetailButton");
+        host.Run("ui DetailButton#2");
         host.Expect("show MissionStatusText", "Mission Completed");
         Assert.False(TestHost.Get<Button>("MissionAcceptButton").interactable);
         host.Run("send MissionManager CompleteMissionManager BellMission"); // released: no second reward
@@ -98,37 +76,38 @@ public class WorldTests
     [Fact]
     public void Job22_Gates_RedGateKeyTeleport_Interact_ParadoxAndPushing()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         host.Run("hold D");
         host.Expect("wait 2.5", "Key yok, kapı açılamaz.");
         host.Expect("wait 1.5", "[Sound] Pickup");
         host.Run("release D");
+        Assert.Null(PlayerInteractionHandler.Instance.GetCurrentInteractable()); // walked out of the gate
         host.Run("hold A");
         host.Expect("wait 1.6", "Key kullanıldı", "[Sound] Teleport at (8.00, 0.00, -6.00)", "kapı açıldı ve teleport yapıldı!");
         host.Run("release A");
 
         Place(host, 5, 0); // no key left: stays, the gate is the hero's current interactable
-        Assert.Equal(5f, Pos("Hero").x);
+        Assert.Equal(5f, TestHost.Pos("Hero").x);
         host.Run("send InventoryManager AddItemToInventory Key");
         PlayerInteractionHandler.Instance.GetCurrentInteractable().Interact(GoatScene.Items["Key"]);
-        Assert.Equal(new Vector3(8, 0, -6), Pos("Hero"));
+        Assert.Equal(new Vector3(8, 0, -6), TestHost.Pos("Hero"));
 
         var push = GoatScene.Hero.GetComponent<BasicRigidBodyPush>();
         Assert.False(push.canPush);
         Place(host, -8, -8); // into the paradox field
         Assert.Contains(host.Lines, l => l.Contains("Player teleported to: (-16.00, 0.00, -8.00)"));
         Assert.True(push.canPush);
-        WalkInto(host, "A");
-        Assert.Equal(-18f, Pos("HeavyCrate").x); // not on the push layer
+        host.Hold("A", 1.2f);
+        Assert.Equal(-18f, TestHost.Pos("HeavyCrate").x); // not on the push layer
         Place(host, -16, -8);
-        WalkInto(host, "W");
-        Assert.True(Pos("PushCrate").z > -5.9f, "crate at " + Pos("PushCrate"));
+        host.Hold("W", 1.2f);
+        Assert.True(TestHost.Pos("PushCrate").z > -5.9f, "crate at " + TestHost.Pos("PushCrate"));
     }
 
     [Fact]
     public void GateRule_OnlyTheRequiredItemTypeOpens()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var gate = GoatScene.RedGate;
         var items = GoatScene.Items;
         Assert.True(gate.CanInteract(items["Key"]));
@@ -139,13 +118,13 @@ public class WorldTests
         host.Run("send InventoryManager AddItemToInventory Key");
         Place(host, 5, 0);
         Assert.Contains(host.Lines, l => l.Contains("Rose yok, kapı açılamaz."));
-        Assert.Equal(5f, Pos("Hero").x);
+        Assert.Equal(5f, TestHost.Pos("Hero").x);
     }
 
     [Fact]
     public void Job23_Door_OpensWithin2InsideTrigger_ClosesFartherOrGone()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var door = TestHost.Get<DoorControl>("Door");
         host.Run("hold S");
         host.Expect("wait 1.2", "Door opened.");
@@ -163,10 +142,10 @@ public class WorldTests
     [Fact]
     public void Job24_Goat_CNearOpensWithSoundAndEffect_EscOrWalkingAwayCloses()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var panel = Engine.Find("StPatrickPanel");
         Assert.DoesNotContain(host.Do("press C"), l => l.Contains("[Sound] Goat"));
-        Walk(host, "S D", 6f);
+        host.Hold("S D", 6f);
         host.Expect("press C", "[Sound] GoatInteraction");
         Assert.True(panel.activeSelf);
         var effects = Engine.LiveObjects().Where(g => g.name == "GoatInteractionEffect(Clone)").ToList();
@@ -188,7 +167,7 @@ public class WorldTests
     [Fact]
     public void GoatRule_OpensWithin10_StaysWithin5()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var goat = GoatScene.Goat;
         var panel = Engine.Find("StPatrickPanel");
         foreach (var (distance, sound, open) in new[] { (10.5f, false, false), (7f, true, false), (4f, true, true) })
@@ -204,18 +183,18 @@ public class WorldTests
     [Fact]
     public void Job25_Readables_HoldCShowsText_TooltipOnHover()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var canvas = Engine.Find("ReadInfoCanvas");
         host.Run("hold C");
         Assert.False(canvas.activeSelf); // no readable near
         host.Run("release C");
-        Walk(host, "W A", 2.6f);
+        host.Hold("W A", 2.6f);
         host.Run("hold C");
         Assert.True(canvas.activeSelf);
         host.Expect("show ReadInfoTitle", "Old Sign");
         host.Run("release C");
         Assert.False(canvas.activeSelf);
-        Walk(host, "A", 2.5f);
+        host.Hold("A", 2.5f);
         host.Run("hold C");
         host.Expect("show ReadInfoTitle", "Stone Tablet");
         host.Expect("show ReadInfoDescription", "paradox");
@@ -240,10 +219,10 @@ public class WorldTests
     [Fact]
     public void Job27_Stairs_CBuildsSpiral_SpinFallReturnReady()
     {
-        var host = Goat();
+        var host = TestHost.Start("GoatScene");
         var steps = Engine.Find("StairBuilder").GetComponentsInChildren<Transform>(true).Where(t => t.name == "StairStep(Clone)").ToList();
         Assert.Equal(30, steps.Count);
-        Walk(host, "W D LeftShift", 4f);
+        host.Hold("W D LeftShift", 4f);
         PressC(host, steps[0]);
         host.Run("wait 0.9");
         int built = steps.Count(s => s.gameObject.activeSelf);

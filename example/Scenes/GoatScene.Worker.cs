@@ -10,6 +10,8 @@ using static Build;
 /// Free ground to build on, in view (screen point for `mouse`): (12, 0, 11) at 1483 715, (8, 0, 20) at 1214 795,
 /// (20, 0, 12) at 1797 727, (14, 0, 4) at 1821 595. Nearer ground on the right lies behind the red gate's trigger.
 /// Production items are pickups: walking into them fills the resource inventory (SCInventory1).
+/// The build manager makes one hidden preview of each building when the scene starts, named like the built ones:
+/// the first building the worker builds is then the second of its name (`FarmBuilding(Clone)#2`, `FarmDeleteButton#2`).
 /// </summary>
 public static partial class GoatScene
 {
@@ -52,7 +54,6 @@ public static partial class GoatScene
         Serialized(BuildManager, "placeableObjectPrefabs", Buildings);
         Serialized(BuildManager, "worker", WorkerBuilder);
         Serialized(BuildManager, "invalidMaterial", Mat("InvalidMaterial"));
-        manager.AddComponent<WorkerPreviewNames>();
         var labels = new[] { "Farm", "Gathering", "Mining", "Katana" };
         for (int i = 0; i < labels.Length; i++)
             UiButton("Build" + labels[i] + "Button", WorkerPanel, labels[i], BuildManager, "StartPlacement", i);
@@ -218,20 +219,5 @@ public static partial class GoatScene
         var remove = WorkerRemoveSign("KatanaRemoveButton", root, new Vector3(0, 2.5f, 0), hammer);
         katana.canvasObject = WorkerCanvas("Katana", root, katana, remove, "OnClicked");
         return root;
-    }
-
-    /// <summary>GroundPlacementController makes one preview per building (clones named like the buildings it
-    /// builds). This gives each preview object the suffix "(Preview)" so the host's commands find the built
-    /// ones by name. Not game code: the editor's label on what the game made.</summary>
-    public class WorkerPreviewNames : MonoBehaviour
-    {
-        void Start()
-        {
-            foreach (var prefab in Buildings)
-                foreach (var go in new System.Collections.Generic.List<GameObject>(Engine.LiveObjects()))
-                    if (go.name == prefab.name + "(Clone)" && !go.activeSelf && go.transform.parent == null)
-                        foreach (var t in go.GetComponentsInChildren<Transform>(true))
-                            t.name = t == go.transform ? prefab.name + "(Preview)" : t.name + "(Preview)";
-        }
     }
 }

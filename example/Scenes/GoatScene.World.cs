@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -58,10 +57,10 @@ public static partial class GoatScene
             m.completeMissionSound = complete;
         }
 
-        // The list: one row per mission under the hero canvas (details panels open on the canvas root).
+        // The list: one row per mission under the hero canvas (details panels open on the canvas root). The rows are
+        // all "MissionRow(Clone)", in mission order: `DetailButton#3` is the third row's button.
         var panel = Panel("MissionPanel", Canvas);
         var list = Obj("MissionList", panel);
-        list.AddComponent<WorldRowNames>();
 
         var row = Prefab("MissionRow");
         row.AddComponent<Image>();
@@ -132,20 +131,6 @@ public static partial class GoatScene
         m.targetObject = target;
         m.missionGift = gift;
         return m;
-    }
-
-    /// <summary>Gives the mission rows (clones of one prefab, all "MissionRow(Clone)") the names "MissionRow&lt;id&gt;",
-    /// so the host's commands can tell them apart. Not game code: the editor's label on what the game made.</summary>
-    public class WorldRowNames : MonoBehaviour
-    {
-        void LateUpdate()
-        {
-            foreach (Transform row in transform)
-            {
-                var id = row.Find("MissionID");
-                if (row.name.EndsWith("(Clone)") && id != null) row.name = "MissionRow" + id.GetComponent<TextMeshProUGUI>().text;
-            }
-        }
     }
 
     static void WorldGates()

@@ -117,6 +117,18 @@ namespace UnityEngine
 
         public void Update(float deltaTime) => Advance(deltaTime);
 
+        // Host read (not engine API): the parameters that are set, the layer weights below 1 and the clips playing.
+        public string Describe()
+        {
+            var parts = new List<string>();
+            foreach (var kv in parameters)
+                if (kv.Value.b || kv.Value.f != 0f || kv.Value.i != 0)
+                    parts.Add(kv.Key + "=" + (kv.Value.f != 0f ? kv.Value.f.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.i != 0 ? kv.Value.i.ToString() : "True"));
+            for (int l = 1; l < layerCount; l++) if (GetLayerWeight(l) < 1f) parts.Add(GetLayerName(l) + " weight " + GetLayerWeight(l));
+            foreach (var p in playing.Values) parts.Add("playing " + p.clip.name);
+            return string.Join(", ", parts);
+        }
+
         internal override void EngineUpdate() => Advance(Time.deltaTime * speed);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -222,7 +222,7 @@ namespace UnityEngine
         }
 
         // Sends a message to every live script of that type list (used per frame).
-        static void Broadcast(List<MonoBehaviour> list, string name)
+        static void Broadcast(IEnumerable<MonoBehaviour> list, string name)
         {
             foreach (var mb in list)
             {
@@ -251,31 +251,9 @@ namespace UnityEngine
             return h;
         }
 
-        static List<MonoBehaviour> LiveBehaviours()
-        {
-            var list = new List<MonoBehaviour>();
-            foreach (var g in all)
-            {
-                if (g.isDestroyed || !g.activeInHierarchy || g.IsTemplate) continue;
-                foreach (var c in g.components) if (c is MonoBehaviour mb && !mb.isDestroyed && mb.enabledField && mb.onState) list.Add(mb);
-            }
-            return list;
-        }
-
-        static List<Component> LiveComponents()
-        {
-            var list = new List<Component>();
-            foreach (var g in all)
-            {
-                if (g.isDestroyed || !g.activeInHierarchy || g.IsTemplate) continue;
-                foreach (var c in g.components) if (!c.isDestroyed && c.EngineEnabled) list.Add(c);
-            }
-            return list;
-        }
-
         static void RunStarts()
         {
-            foreach (var mb in LiveBehaviours())
+            foreach (var mb in Live<MonoBehaviour>())
                 if (!mb.started && mb.IsLive && mb.onState) { mb.started = true; Message(mb, "Start", null, false); }
         }
 
@@ -301,23 +279,23 @@ namespace UnityEngine
                 {
                     fixedAccumulator -= Time.fixedDeltaTime;
                     Time.deltaTime = Time.fixedDeltaTime;
-                    Broadcast(LiveBehaviours(), "FixedUpdate");
-                    foreach (var c in LiveComponents()) if (c.Hooks.engineFixedUpdate && c.IsLive) Guard(c.EngineFixedUpdate);
+                    Broadcast(Live<MonoBehaviour>(), "FixedUpdate");
+                    foreach (var c in Live<Component>()) if (c.Hooks.engineFixedUpdate && c.IsLive) Guard(c.EngineFixedUpdate);
                     AfterFixedStep?.Invoke();
                     Time.deltaTime = dt;
                 }
 
                 BeforeUpdate?.Invoke();
                 RunStarts();
-                Broadcast(LiveBehaviours(), "Update");
+                Broadcast(Live<MonoBehaviour>(), "Update");
                 ResumeCoroutines();
                 RunInvokes();
-                foreach (var c in LiveComponents()) if (c.Hooks.engineUpdate && c.IsLive) Guard(c.EngineUpdate);
+                foreach (var c in Live<Component>()) if (c.Hooks.engineUpdate && c.IsLive) Guard(c.EngineUpdate);
                 AfterUpdate?.Invoke();
-                Broadcast(LiveBehaviours(), "LateUpdate");
+                Broadcast(Live<MonoBehaviour>(), "LateUpdate");
 
                 guiCollect = new List<string>();
-                Broadcast(LiveBehaviours(), "OnGUI");
+                Broadcast(Live<MonoBehaviour>(), "OnGUI");
                 guiLabels = guiCollect;
 
                 EndOfFrame();
