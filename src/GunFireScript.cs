@@ -200,6 +200,7 @@ public class GunFireScript : MonoBehaviour
             // bulletFireRates must be at least as long as bulletPrefabs, or a valid level throws
             // here.
             timeBetweenShots = bulletScriptable.bulletFireRates[currentLevel - 2];
+            bulletDamages = bulletScriptable.bulletDamages[currentLevel - 2];
 
             Debug.Log("ChangeBulletPrefab called with level: " + currentLevel);
             Debug.Log("currentBulletPrefab: " + currentBulletPrefab);

@@ -151,7 +151,8 @@ public class LevelUpScript : MonoBehaviour
 
         // unchosenAbilities'teki sırayı kopyalayıp karıştırın
         List<string> shuffled = new List<string>(unchosenAbilities);
-        // A copy is shuffled so the pool order is kept. The first two entries become the offer.
+        // A copy is shuffled so the pool order is kept. The first two entries (or the one left)
+        // become the offer.
         shuffled.Shuffle();
 
         // Kalan yetenek sayısını aşan butonları kapatın
@@ -162,13 +163,14 @@ public class LevelUpScript : MonoBehaviour
             buttons[i].gameObject.SetActive(false);
         }
 
-        // Eğer iki adet buton varsa ve unchosen listede en az iki yetenek varsa:
-        if (buttons.Length >= 2 && shuffled.Count >= 2)
+        // With two buttons, the first offers shuffled[0] (the last ability left is offered alone)
+        // and the second is filled while at least two abilities remain.
+        if (buttons.Length >= 2)
         {
             // Birinci butonu yapılandır
             ConfigureButton(buttons[0], shuffled[0]);
             // İkinci butonu yapılandır
-            ConfigureButton(buttons[1], shuffled[1]);
+            if (shuffled.Count >= 2) ConfigureButton(buttons[1], shuffled[1]);
         }
     }
 

@@ -209,6 +209,8 @@ public class CombatTests
 
         host.Expect("send Gun ChangeBulletPrefab 3", "ChangeBulletPrefab called with level: 3", "New bullet damage: 35");
         Assert.Equal(0.08f, Gun.timeBetweenShots);
+        host.Run("wait 0.1");
+        Assert.Equal("Bullet:30\nDamage:35", ammo.text);
         host.Expect("send Gun ChangeBulletPrefab 5", "[Warning] ChangeBulletPrefab: Invalid level value! Level: 5");
         host.Hold("Mouse0", 0.2f);
         Assert.NotNull(Engine.Find("Bullet2(Clone)"));

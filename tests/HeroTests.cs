@@ -187,9 +187,11 @@ public class HeroTests
         host.Run("send Hero UseMushroomItem Mushroom");
         Assert.Equal(120, Hero.currentExp);
 
-        // The sword gains 5 at a level-up while it is drawn.
+        // The sword gains 5 at a level-up, even while it is put away.
         Choose(host, "Sword");
         host.Run("press 3");
+        host.Run("press 1");
+        Assert.False(Engine.Find("SwordHolder").activeInHierarchy);
         var sword = TestHost.Get<Sword>("Sword");
         int damage = sword.baseDamage, level = Hero.currentLevel;
         host.Run("send Hero GainExperience 1000");
@@ -226,7 +228,15 @@ public class HeroTests
         Assert.Equal(1, PlayerPrefs.GetInt("chosen" + a));
         Assert.True(Chosen(a));
 
-        Choose(host, "Kick", "Crouch");
+        // The last ability left is offered alone on the first button (which held `a` before).
+        string last = a == "Crouch" ? "Kick" : "Crouch";
+        foreach (var x in new[] { "Sword", "Staff", "Chest", "Olric", "Kick", "Crouch" })
+            if (x != last && !Chosen(x)) host.Run("send Hero OnOptionSelected \"" + x + "\"");
+        host.Run("send Hero GainExperience 1000");
+        Assert.Equal(last, TestHost.Get<TMP_Text>("LevelUpOption1Text").text);
+        Assert.False(Engine.Find("LevelUpOption2").activeSelf);
+        host.Expect("ui LevelUpOption1", last + " selected!");
+        Assert.True(Chosen(last));
         Assert.True(Hero.CanKick);
         host.Run("hold LeftControl");
         host.Run("wait 0.5");
