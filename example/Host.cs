@@ -48,15 +48,6 @@ public class Host
         Engine.Step();
     }
 
-    public void RunAll(IEnumerable<string> lines)
-    {
-        foreach (var line in lines)
-        {
-            if (Quit) break;
-            Run(line);
-        }
-    }
-
     public void Run(string commandLine)
     {
         var line = (commandLine ?? "").Trim();

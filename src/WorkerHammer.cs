@@ -35,8 +35,8 @@ public class WorkerHammer : MonoBehaviour
 
     /// <summary>
     /// False where another non-ground collider stands inside the prefab's box at that pose. Ground
-    /// is a TerrainCollider, or a collider tagged or layered "Terrain"; triggers and the object
-    /// being placed there (the preview, which sits exactly at this pose) do not count.
+    /// is a TerrainCollider, or a collider tagged "Terrain"; triggers and the object being placed
+    /// there (the preview, which sits exactly at this pose) do not count.
     /// </summary>
     public bool CanBuildHere(GameObject prefab, Vector3 position, Quaternion rotation)
     {
@@ -71,11 +71,7 @@ public class WorkerHammer : MonoBehaviour
 
     private bool IsGround(Collider col)
     {
-        if (col is TerrainCollider) return true;
-        if (col.gameObject.CompareTag("Terrain")) return true;
-
-        int terrainLayer = LayerMask.NameToLayer("Terrain");
-        return terrainLayer >= 0 && col.gameObject.layer == terrainLayer;
+        return col is TerrainCollider || col.gameObject.CompareTag("Terrain");
     }
 
     private bool IsPlacedObject(Collider col, Vector3 position, Quaternion rotation)
@@ -91,18 +87,6 @@ public class WorkerHammer : MonoBehaviour
 
     public void BuildingStructure(int prefabIndex, Vector3 position, Quaternion rotation)
     {
-        if (isBuilding)
-        {
-            Debug.LogWarning("Worker zaten inşa ediyor!");
-            return;
-        }
-
-        if (buildingPrefabs == null || prefabIndex < 0 || prefabIndex >= buildingPrefabs.Length || buildingPrefabs[prefabIndex] == null)
-        {
-            Debug.LogError("Geçersiz bina index'i: " + prefabIndex);
-            return;
-        }
-
         GameObject prefab = buildingPrefabs[prefabIndex];
         if (!CanBuildHere(prefab, position, rotation))
         {

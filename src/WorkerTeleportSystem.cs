@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.AI;
 
 /// <summary>
 /// Olric's power: brings the worker to a point near the hero. Initialize takes the scene's worker,
@@ -40,26 +39,7 @@ public class WorkerTeleportSystem : MonoBehaviour
 
         if (worker == null) return;
 
-        NavMeshAgent agent = worker.GetComponent<NavMeshAgent>();
-        CharacterController characterController = worker.GetComponent<CharacterController>();
-
-        // An enabled CharacterController would override the new position, so it is off during the
-        // move.
-        if (characterController != null)
-        {
-            characterController.enabled = false;
-        }
-
-        // Warp fails off the NavMesh; the position is then set directly.
-        if (agent == null || !agent.Warp(destination))
-        {
-            worker.transform.position = destination;
-        }
-
-        if (characterController != null)
-        {
-            characterController.enabled = true;
-        }
+        worker.transform.position = destination;
 
         if (AudioManager.Instance != null)
         {

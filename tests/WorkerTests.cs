@@ -70,6 +70,16 @@ public class WorkerTests
     public void Job19_BuildButtonPlacesAPreviewTheWorkerBuildsAndDeleteRemoves()
     {
         var h = TestHost.Start("GoatScene");
+        // A preview runs none of its building's scripts: nothing is made before the worker builds.
+        int mark = h.Lines.Count;
+        foreach (var b in new[] { "Farm", "Gathering", "Mining", "Katana" })
+        {
+            Press(h, "Build" + b + "Button");
+            h.Run("wait 4");
+            h.Run("press Escape");
+        }
+        Assert.DoesNotContain(h.Lines.Skip(mark), l => l.Contains("Spawn"));
+
         Press(h, "BuildFarmButton");
         var preview = Engine.Find("FarmBuilding(Clone)");
         var look = preview.GetComponent<MeshRenderer>();
@@ -90,16 +100,16 @@ public class WorkerTests
         Assert.True(GoatScene.WorkerBuilder.IsBuilding);
         h.Expect("wait 3.1", "İnşaat tamamlandı: FarmBuilding(Clone)");
         Near(new Vector3(12, 0, 11), Engine.LiveObjects().Last(g => g.name == "FarmBuilding(Clone)").transform.position);
-        h.Run("point Farm#2");
+        h.Run("point Farm");
         h.Run("click");
-        h.Expect("ui FarmDeleteButton#2", "İnşa edilen obje yok edildi: FarmBuilding(Clone)");
+        h.Expect("ui FarmDeleteButton", "İnşa edilen obje yok edildi: FarmBuilding(Clone)");
         Assert.Single(Engine.LiveObjects(), g => g.name == "FarmBuilding(Clone)"); // the preview
 
         Press(h, "BuildMiningButton");
         Aim(h, 20, 12);
         h.Run("click");
         h.Run("wait 3.1");
-        h.Run("point MiningRemoveButton#2");
+        h.Run("point MiningRemoveButton");
         h.Expect("click", "Silme butonuna tıklandı", "yok edildi: MiningBuilding(Clone)");
         Assert.Single(Engine.LiveObjects(), g => g.name == "MiningBuilding(Clone)");
 
@@ -120,13 +130,13 @@ public class WorkerTests
         h.Run("point KatanaBuilding(Clone)#2");
         h.Run("click");
         Assert.True(katana.canvasObject.GetComponent<Canvas>().enabled);
-        h.Expect("ui KatanaTakeButton#2", "Worker is currently working on Kata");
+        h.Expect("ui KatanaTakeButton", "Worker is currently working on Kata");
         h.Expect("wait 12", "[Sound] KatanaStop");
         Assert.False(villager.GetBool("isBlackSmithHammer"));
         Assert.Equal(5, Object.FindObjectsOfType<ItemPickup>().Count(p => p.name == "SwordItem(Clone)"));
-        h.Expect("ui KatanaTakeButton#2", "Yeterli miktarda Altın, Çuval veya Tarım ürünü bulunmuyor!");
+        h.Expect("ui KatanaTakeButton", "Yeterli miktarda Altın, Çuval veya Tarım ürünü bulunmuyor!");
         foreach (var item in new[] { "Gold", "Farm", "Sack" }) h.Run("send InventoryManager AddItemToInventory " + item);
-        h.Expect("ui KatanaTakeButton#2", "Katana üretimi başladı!");
+        h.Expect("ui KatanaTakeButton", "Katana üretimi başladı!");
         Assert.True(katana.KatanaWorking && villager.GetBool("isBlackSmithHammer"));
         Assert.Equal(0, Count("Gold") + Count("Farm") + Count("Sack"));
         h.Run("mouse 960 100");
@@ -179,9 +189,9 @@ public class WorkerTests
         var mine = Built(h, 2, 20, 12).GetComponent<MiningScript>();
         var cases = new (string building, string take, string item, int each, System.Func<bool> working)[]
         {
-            ("Farm#2", "FarmTakeButton#2", "Sack", 5, () => farm.FarmWorking),
-            ("GatheringBuilding(Clone)#2", "GatheringTakeButton#2", "Gold", 1, () => gather.GatheringWorking),
-            ("MiningBuilding(Clone)#2", "MiningTakeButton#2", "Sack", 3, () => mine.MiningWorking),
+            ("Farm", "FarmTakeButton", "Sack", 5, () => farm.FarmWorking),
+            ("GatheringBuilding(Clone)#2", "GatheringTakeButton", "Gold", 1, () => gather.GatheringWorking),
+            ("MiningBuilding(Clone)#2", "MiningTakeButton", "Sack", 3, () => mine.MiningWorking),
         };
         foreach (var c in cases)
         {
@@ -231,10 +241,6 @@ public class WorkerTests
         h.Run("point Worker");
         h.Run("click");
         Assert.False(worker.IsSelected);
-        int mark = h.Lines.Count;
-        // No player path asks again while it builds (its panel is closed and it takes no clicks).
-        GoatScene.WorkerBuilder.BuildingStructure(0, new Vector3(12, 0, 11), Quaternion.identity);
-        Assert.Contains(h.Lines.Skip(mark), l => l.Contains("Worker zaten inşa ediyor!"));
         h.Run("wait 3");
         Assert.False(GoatScene.WorkerBuilder.IsBuilding);
         h.Expect("click", "[Sound] WorkerSelect");

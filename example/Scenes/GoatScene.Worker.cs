@@ -10,8 +10,9 @@ using static Build;
 /// Free ground to build on, in view (screen point for `mouse`): (12, 0, 11) at 1483 715, (8, 0, 20) at 1214 795,
 /// (20, 0, 12) at 1797 727, (14, 0, 4) at 1821 595. Nearer ground on the right lies behind the red gate's trigger.
 /// Production items are pickups: walking into them fills the resource inventory (SCInventory1).
-/// The build manager makes one hidden preview of each building when the scene starts, named like the built ones:
-/// the first building the worker builds is then the second of its name (`FarmBuilding(Clone)#2`, `FarmDeleteButton#2`).
+/// The build manager's prefabs are plain previews of the buildings (same name, root box and look, none of their scripts);
+/// it makes one hidden preview of each when the scene starts, so a built root is the second of its name
+/// (`FarmBuilding(Clone)#2`), while its parts are the only ones (`FarmDeleteButton`).
 /// </summary>
 public static partial class GoatScene
 {
@@ -19,7 +20,7 @@ public static partial class GoatScene
     public static WorkerController WorkerControl;
     public static WorkerHammer WorkerBuilder;
     public static GroundPlacementController BuildManager;
-    /// <summary>The buildings in build-button order (WorkerHammer and GroundPlacementController share it).</summary>
+    /// <summary>The buildings in build-button order (WorkerHammer's; GroundPlacementController has their previews in it).</summary>
     public static GameObject[] Buildings;
 
     static partial void BuildWorker()
@@ -29,15 +30,10 @@ public static partial class GoatScene
         Anim(walk, "WorkerWalk", 1f, "isWalkWorker", true);
         Anim(walk, "WorkerHammering", 1f, "isBuilding", true);
 
-        // The prefab first: the buildings' prefabs point at its WorkerHammer (an asset can only point at assets);
         // WorkerHammer hands the scene worker to each building it makes.
+        Buildings = new[] { WorkerFarm(), WorkerGathering(), WorkerMining(), WorkerKatana() };
         WorkerPrefab = Prefab("WorkerPrefab");
-        var prefabHammer = WorkerSetup(WorkerPrefab, camera, walk);
-        Buildings = new[]
-        {
-            WorkerFarm(prefabHammer), WorkerGathering(prefabHammer), WorkerMining(prefabHammer), WorkerKatana(prefabHammer)
-        };
-        prefabHammer.buildingPrefabs = Buildings;
+        WorkerSetup(WorkerPrefab, camera, walk).buildingPrefabs = Buildings;
 
         Worker = Obj("Worker", null, new Vector3(6, 0, 4));
         WorkerBuilder = WorkerSetup(Worker, camera, walk);
@@ -51,7 +47,7 @@ public static partial class GoatScene
         // Build manager and the worker panel's build buttons (StartPlacement(i), as set in the editor).
         var manager = Obj("BuildManager");
         BuildManager = manager.AddComponent<GroundPlacementController>();
-        Serialized(BuildManager, "placeableObjectPrefabs", Buildings);
+        Serialized(BuildManager, "placeableObjectPrefabs", System.Array.ConvertAll(Buildings, WorkerPreview));
         Serialized(BuildManager, "worker", WorkerBuilder);
         Serialized(BuildManager, "invalidMaterial", Mat("InvalidMaterial"));
         var labels = new[] { "Farm", "Gathering", "Mining", "Katana" };
@@ -103,6 +99,16 @@ public static partial class GoatScene
         return root;
     }
 
+    /// <summary>A building's preview for the build manager: its name, root box and look, and none of its scripts.</summary>
+    static GameObject WorkerPreview(GameObject building)
+    {
+        var box = building.GetComponent<BoxCollider>();
+        var preview = Prefab(building.name);
+        Box(preview, box.size, box.center);
+        preview.AddComponent<MeshRenderer>().sharedMaterials = building.GetComponent<MeshRenderer>().sharedMaterials;
+        return preview;
+    }
+
     /// <summary>The building's menu: a canvas (hidden by its script at start) with Take and Delete.</summary>
     static GameObject WorkerCanvas(string prefix, GameObject parent, Object script, Object deleteTarget, string delete)
     {
@@ -122,14 +128,13 @@ public static partial class GoatScene
 
     /// <summary>A sign above the building, tagged "RemoveButton": a click on it (RaycastClickHandler) or its
     /// OnClicked removes the building through the worker.</summary>
-    static RemoveWorkerButton WorkerRemoveSign(string name, GameObject building, Vector3 pos, WorkerHammer hammer)
+    static RemoveWorkerButton WorkerRemoveSign(string name, GameObject building, Vector3 pos)
     {
         var sign = Obj(name, building, pos);
         sign.tag = "RemoveButton";
         Box(sign, new Vector3(0.6f, 0.4f, 0.2f));
         var remove = sign.AddComponent<RemoveWorkerButton>();
         remove.builtObject = building;
-        remove.workerHammer = hammer;
         return remove;
     }
 
@@ -144,7 +149,7 @@ public static partial class GoatScene
 
     /// <summary>Farm: a 6x6 field (root box) with the barn ("Farm", FarmScript) at its back, beside the
     /// "FarmArea" and "OlricVillagerBuilder/BuildPosition" it looks for; plots grow on the field's front.</summary>
-    static GameObject WorkerFarm(WorkerHammer hammer)
+    static GameObject WorkerFarm()
     {
         var root = WorkerBuilding("FarmBuilding", new Vector3(6, 0.2f, 6));
         var barn = Obj("Farm", root, new Vector3(0, 1, 2));
@@ -153,7 +158,6 @@ public static partial class GoatScene
         var farm = barn.AddComponent<FarmScript>();
         farm.farmPrefab = WorkerProduct("FarmPlot", "Farm");
         farm.spawnPointFarm = Obj("FarmSpawnPoint", barn, new Vector3(-2, -1, -4.5f)).transform;
-        farm.workerHammer = hammer;
         farm.stopFarmingSound = Clip("FarmStop", 1f);
         farm.spawnSound = Clip("FarmSpawn", 0.5f);
         farm.deleteButtonSound = Clip("BuildingDelete", 0.5f);
@@ -162,61 +166,58 @@ public static partial class GoatScene
         farm.canvasfarmObject = WorkerCanvas("Farm", barn, farm, farm, "DeleteObject");
         Obj("FarmArea", root, new Vector3(0, 0, -1.5f));
         Obj("BuildPosition", Obj("OlricVillagerBuilder", root, new Vector3(2.5f, 0, 2)));
-        WorkerRemoveSign("FarmRemoveButton", root, new Vector3(0, 2.5f, 2), hammer);
+        WorkerRemoveSign("FarmRemoveButton", root, new Vector3(0, 2.5f, 2));
         return root;
     }
 
     /// <summary>Gathering: sacks in one row to its right (items are triggers: in front they would catch the clicks).</summary>
-    static GameObject WorkerGathering(WorkerHammer hammer)
+    static GameObject WorkerGathering()
     {
         var root = WorkerBuilding("GatheringBuilding", new Vector3(3, 2, 3));
         var gather = root.AddComponent<GatheringScript>();
         gather.gatherItemPrefab = WorkerProduct("SackItem", "Sack");
         gather.spawnPointSack = Obj("GatheringSpawnPoint", root, new Vector3(2.5f, 0, 1)).transform;
         gather.spawnSoundSack = Clip("SackSpawn", 0.5f);
-        gather.workerHammer = hammer;
         gather.stopGatheringSound = Clip("GatheringStop", 1f);
         gather.deleteButtonSound = Clip("BuildingDelete", 0.5f);
         gather.inventory = ResourceInventory;
         WorkerVillager("GatheringVillager", root, "isGathering");
         gather.canvasGatherObject = WorkerCanvas("Gathering", root, gather, gather, "DeleteObject");
-        WorkerRemoveSign("GatheringRemoveButton", root, new Vector3(0, 2.5f, 0), hammer);
+        WorkerRemoveSign("GatheringRemoveButton", root, new Vector3(0, 2.5f, 0));
         return root;
     }
 
     /// <summary>Mine: gold to its right and towards the camera. MiningScript has no DeleteObject: its Delete button calls
     /// the building's RemoveWorkerButton, which removes it the same way.</summary>
-    static GameObject WorkerMining(WorkerHammer hammer)
+    static GameObject WorkerMining()
     {
         var root = WorkerBuilding("MiningBuilding", new Vector3(3, 2, 3));
         var mine = root.AddComponent<MiningScript>();
         mine.goldPrefab = WorkerProduct("GoldItem", "Gold");
         mine.spawnPointGold = Obj("MiningSpawnPoint", root, new Vector3(2.5f, 0, 1.5f)).transform;
-        mine.workerHammer = hammer;
         mine.spawnSound = Clip("GoldSpawn", 0.5f);
         mine.stopGoldingSound = Clip("MiningStop", 1f);
         mine.deleteButtonSound = Clip("BuildingDelete", 0.5f);
         mine.inventory = ResourceInventory;
         WorkerVillager("MiningVillager", root, "isMining");
-        var remove = WorkerRemoveSign("MiningRemoveButton", root, new Vector3(0, 2.5f, 0), hammer);
+        var remove = WorkerRemoveSign("MiningRemoveButton", root, new Vector3(0, 2.5f, 0));
         mine.canvasGoldObject = WorkerCanvas("Mining", root, mine, remove, "OnClicked");
         return root;
     }
 
     /// <summary>Blacksmith: swords in rows of five beside it. KatanaScript has no DeleteObject either.</summary>
-    static GameObject WorkerKatana(WorkerHammer hammer)
+    static GameObject WorkerKatana()
     {
         var root = WorkerBuilding("KatanaBuilding", new Vector3(3, 2, 3));
         var katana = root.AddComponent<KatanaScript>();
         katana.sowrdItemPrefab = WorkerProduct("SwordItem", "Sword");
         katana.SpawnPointSword = Obj("KatanaSpawnPoint", root, new Vector3(2.5f, 0, -1)).transform;
-        katana.workerHammer = hammer;
         katana.spawnKatanaSound = Clip("KatanaSpawn", 0.5f);
         katana.stopKatanaSound = Clip("KatanaStop", 1f);
         katana.deleteButtonSound = Clip("BuildingDelete", 0.5f);
         katana.inventory = ResourceInventory;
         WorkerVillager("KatanaVillager", root, "isBlackSmithHammer");
-        var remove = WorkerRemoveSign("KatanaRemoveButton", root, new Vector3(0, 2.5f, 0), hammer);
+        var remove = WorkerRemoveSign("KatanaRemoveButton", root, new Vector3(0, 2.5f, 0));
         katana.canvasObject = WorkerCanvas("Katana", root, katana, remove, "OnClicked");
         return root;
     }
