@@ -35,8 +35,7 @@ public class WorkerHammer : MonoBehaviour
 
     /// <summary>
     /// False where another non-ground collider stands inside the prefab's box at that pose. Ground
-    /// is a TerrainCollider, or a collider tagged "Terrain"; triggers and the object being placed
-    /// there (the preview, which sits exactly at this pose) do not count.
+    /// is a TerrainCollider, or a collider tagged "Terrain"; triggers do not count.
     /// </summary>
     public bool CanBuildHere(GameObject prefab, Vector3 position, Quaternion rotation)
     {
@@ -61,7 +60,6 @@ public class WorkerHammer : MonoBehaviour
         {
             if (hit == null || hit.isTrigger) continue;
             if (IsGround(hit)) continue;
-            if (IsPlacedObject(hit, position, rotation)) continue;
 
             return false;
         }
@@ -72,17 +70,6 @@ public class WorkerHammer : MonoBehaviour
     private bool IsGround(Collider col)
     {
         return col is TerrainCollider || col.gameObject.CompareTag("Terrain");
-    }
-
-    private bool IsPlacedObject(Collider col, Vector3 position, Quaternion rotation)
-    {
-        Transform root = col.transform;
-        while (root.parent != null)
-        {
-            root = root.parent;
-        }
-
-        return !builtObjects.Contains(root.gameObject) && root.position == position && root.rotation == rotation;
     }
 
     public void BuildingStructure(int prefabIndex, Vector3 position, Quaternion rotation)

@@ -216,7 +216,7 @@ public class WorkerTests
         var mine = GoatScene.Buildings[2];
         Assert.True(hammer.CanBuildHere(mine, new Vector3(20, 0, 12), Quaternion.identity));
         Assert.False(hammer.CanBuildHere(mine, GoatScene.Worker.transform.position + new Vector3(1, 0, 0), Quaternion.identity));
-        // Triggers (a pickup, the red gate) and the unbuilt preview standing at that very pose do not count.
+        // Triggers (a pickup, the red gate) and the preview standing at that very pose (it has no collider) do not count.
         Assert.True(hammer.CanBuildHere(mine, new Vector3(5, 0, 0), Quaternion.identity));
         Press(h, "BuildMiningButton");
         Aim(h, 20, 12);
