@@ -17,6 +17,8 @@ public class HeroTests
         return host;
     }
 
+    static readonly string[] Abilities = { "Sword", "Staff", "Chest", "Olric", "Kick", "Crouch" };
+
     static bool Chosen(string ability) => (bool)typeof(LevelUpScript).GetField("chosen" + ability).GetValue(LevelUp);
 
     /// <summary>Levels up (one level a call) until each ability is chosen: takes a wanted one when offered, else option 1.</summary>
@@ -221,7 +223,7 @@ public class HeroTests
         host.Run("send Hero GainExperience 100");
         string a = TestHost.Get<TMP_Text>("LevelUpOption1Text").text, b = TestHost.Get<TMP_Text>("LevelUpOption2Text").text;
         Assert.NotEqual(a, b);
-        Assert.Contains(a, new[] { "Sword", "Staff", "Chest", "Olric", "Kick", "Crouch" });
+        Assert.Contains(a, Abilities);
         host.Expect("ui LevelUpOption1", a + " selected!", "[Sound] " + a + "Chosen");
         Assert.False(Engine.Find("LevelUpPanel").activeSelf);
         Assert.True(Engine.Find(a + "Button").activeSelf);
@@ -230,7 +232,7 @@ public class HeroTests
 
         // The last ability left is offered alone on the first button (which held `a` before).
         string last = a == "Crouch" ? "Kick" : "Crouch";
-        foreach (var x in new[] { "Sword", "Staff", "Chest", "Olric", "Kick", "Crouch" })
+        foreach (var x in Abilities)
             if (x != last && !Chosen(x)) host.Run("send Hero OnOptionSelected \"" + x + "\"");
         host.Run("send Hero GainExperience 1000");
         Assert.Equal(last, TestHost.Get<TMP_Text>("LevelUpOption1Text").text);
