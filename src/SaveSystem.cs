@@ -19,8 +19,9 @@ public class SaveSystem : MonoBehaviour
         // The path is set only here, so SaveGame, LoadGame and ResetGame rely on Awake having run
         // first.
         saveFilePath = Application.persistentDataPath + "/savefile.json";
-        LoadGame();
-        ResetGame();
+        // Kayıt varsa yüklenir; yoksa oyun başlangıç değerleriyle başlar
+        if (File.Exists(saveFilePath)) LoadGame();
+        else ResetGame();
     }
 
     private void OnApplicationQuit()

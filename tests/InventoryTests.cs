@@ -137,9 +137,8 @@ public class InventoryTests
         Assert.Equal((30, 1500f, true), (saved.currentExp, saved.maxHealth, saved.posX > 1f)); // walked right
 
         host = new Host();
-        host.Run("scene GoatScene"); // Awake loads, then resets: the file is gone
-        Assert.False(File.Exists(file));
-        host.Run("send SaveSystem SaveGame");
+        host.Run("scene GoatScene"); // Awake loads the save and keeps the file
+        Assert.Equal((30, true), (GoatScene.HeroController.currentExp, TestHost.Pos("Hero").x > 1f));
         Assert.True(File.Exists(file));
         host.Expect("send SaveSystem ResetGame", "Kaydedilen dosya silindi!", "Oyun sıfırlandı!");
         Assert.False(File.Exists(file));
