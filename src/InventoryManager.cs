@@ -81,7 +81,17 @@ public class InventoryManager : MonoBehaviour
 
     public void SaveInventory()
     {
-        itemDataBase.SaveInventory(inventoryItems); // Envanteri kaydet
+        // Aynı item birden çok slotta olabilir, bu yüzden her slotun adedi kendi kopyasıyla kaydedilir
+        Item[] savedItems = new Item[inventoryItems.Length];
+        for (int i = 0; i < inventoryItems.Length; i++)
+        {
+            if (inventoryItems[i] != null)
+            {
+                savedItems[i] = Instantiate(inventoryItems[i]);
+                savedItems[i].itemCount = slots[i].itemCount;
+            }
+        }
+        itemDataBase.SaveInventory(savedItems); // Envanteri kaydet
     }
 
     public void LoadInventory()
@@ -95,9 +105,10 @@ public class InventoryManager : MonoBehaviour
             if (loadedItems[i] != null)
             {
                 inventoryItems[i] = loadedItems[i];
-                // AddItemToSlot on a fresh slot sets the count to 1, so a saved stack size is not
-                // restored here.
+                // AddItemToSlot on a fresh slot sets the count to 1; the saved stack size then
+                // replaces it (files without one keep 1).
                 slots[i].AddItemToSlot(loadedItems[i]); // Slotlara item ekle
+                slots[i].itemCount = Mathf.Max(1, loadedItems[i].itemCount);
                 slots[i].UpdateItemCountText(); // Slot içindeki item sayısını güncelle
             }
             else

@@ -80,7 +80,7 @@ public class InventoryTests
         var next = new Host();
         next.Run("scene GoatScene");
         next.Run("wait 0.1");
-        Assert.Equal("Potion", Slots()[0].currentItem.itemName);
+        Assert.Equal(("Potion", 2), (Slots()[0].currentItem.itemName, Slots()[0].itemCount)); // the stack size too
         Assert.Equal("PotionItemIcon", Slots()[0].itemIcon.sprite.name);
         next.Expect("press U", "Tüm slotlar temizlendi!");
         Assert.All(Slots(), s => Assert.Null(s.currentItem));
