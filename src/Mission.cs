@@ -37,8 +37,8 @@ public class Mission : ScriptableObject
     // Görev süresini kontrol ediyoruz
     public void UpdateMission(float deltaTime)
     {
-        // Called from both MissionManager.Update and the open details panel, so the timer can be
-        // decremented twice in a frame while both run.
+        // Called from MissionManager.Update for the current mission, and from an open details
+        // panel for any other accepted one, so the timer runs once per frame.
         if (isAccepted && !isCompleted)
         {
             currentTime -= deltaTime;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Popup showing one mission's details; it accepts the viewed mission, ticks its timer while open
-/// and destroys itself on close.
+/// unless it is the MissionManager's current one, and destroys itself on close.
 /// </summary>
 public class MissionDetailsPanelHandler : MonoBehaviour
 {
@@ -56,8 +56,11 @@ public class MissionDetailsPanelHandler : MonoBehaviour
         // Eğer görev kabul edilmiş ve tamamlanmamışsa:
         if (mission != null && mission.isAccepted && mission.isCompleted == false)
         {
-            // Görev süresini güncelle
-            mission.UpdateMission(Time.deltaTime);
+            // Görev süresini güncelle (MissionManager'ın current görevini zaten o sayıyor)
+            if (missionManager == null || missionManager.currentMission != mission)
+            {
+                mission.UpdateMission(Time.deltaTime);
+            }
 
             // Görev süresini ekranda göster
             UpdateMissionTimer();

@@ -51,6 +51,10 @@ public class WorldTests
         host.Run("ui DetailButton#2");
         host.Run("ui MissionAcceptButton");
         Assert.True(bell.isAccepted);
+        host.Run("ui DetailButton#2"); // its details open while it runs: the timer still runs once a frame
+        host.Run("wait 3");
+        Assert.True(bell.isAccepted);
+        host.Run("ui MissionCloseButton");
         host.Expect("wait 5.2", "[Sound] MissionDefeated", "Görev başarısız oldu ve tekrar kabul edilebilir.");
         Assert.False(bell.isAccepted || bell.isCompleted);
 
