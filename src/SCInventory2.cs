@@ -51,10 +51,12 @@ public class SCInventory2 : ScriptableObject
 
     /// <summary>
     /// Takes from matching slots in order. For example, with counts 4 and 7 and amount 6, the first
-    /// drops to 0 and the second to 5. On failure, partly drained slots stay drained.
+    /// drops to 0 and is emptied, the second drops to 5. Without enough in total nothing is taken.
     /// </summary>
     public bool UseItemSC(Item item, int amount)
     {
+        if (!HasEnoughItems(item, amount)) return false; // Yeterli sayıda yoksa hiçbir slota dokunma
+
         List<SlotData2> matchingSlots = FindAllSlotsWithItem(item);
         int remaining = amount;
 
@@ -63,6 +65,7 @@ public class SCInventory2 : ScriptableObject
             if (slot.itemCount >= remaining)
             {
                 slot.itemCount -= remaining;
+                if (slot.itemCount == 0) slot.item = null; // Biten slot boşalır
                 UpdateItemCountTextUI(slot);
                 InventoryEventManager.TriggerInventoryUpdate();
                 return true;
@@ -70,8 +73,9 @@ public class SCInventory2 : ScriptableObject
             else
             {
                 remaining -= slot.itemCount;
-                // A slot emptied this way keeps its item reference, so it is not treated as empty.
+                // A slot emptied this way drops its item, so it can take a different one.
                 slot.itemCount = 0;
+                slot.item = null;
                 UpdateItemCountTextUI(slot);
             }
         }

@@ -120,6 +120,8 @@ public class InventoryTests
         Assert.False(bag.HasEnoughItems(rose, 14));
         Assert.True(bag.UseItemSC(rose, 12));
         Assert.Equal(new[] { 0, 0, 1 }, bag.slotDataList2.Take(3).Select(s => s.itemCount));
+        host.Run("send SCInventory2 ShouldAddToUseableSCInventory2 Potion");
+        Assert.Same(GoatScene.Items["Potion"], bag.slotDataList2[0].item); // the drained slot takes another item
         host.Expect("screen", "SecondCount: text=\"\"");
         host.Run("ui SecondInventoryButton");
         host.Expect("show SecondInventoryPanel", "SecondInventoryPanel inactive");
