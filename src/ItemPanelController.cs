@@ -69,7 +69,7 @@ public class ItemPanelController : MonoBehaviour
         if (!itemPanel.activeSelf) return;
 
         DeactivateAllItems(); // Diğer tüm eşyaları kapat
-        items[index].SetActive(true); // Seçili eşyayı aktif yap
+        if (items[index] != null) items[index].SetActive(true); // Seçili eşyayı aktif yap
 
         // Ensure the ScriptableObject for the item is not null and index is valid
         if (itemInfos != null && index < itemInfos.Length)
@@ -111,7 +111,7 @@ public class ItemPanelController : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        ShowItem(currentIndex); // Panel tekrar açıldığında mevcut itemı göster
+        Navigate(0); // Panel tekrar açıldığında mevcut itemı göster (eşya yoksa çık)
     }
 
 
