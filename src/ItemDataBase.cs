@@ -42,7 +42,7 @@ public class ItemDataBase : MonoBehaviour
                 cachedSlots[i].itemType = inventoryItems[i].itemType;
                 cachedSlots[i].value = inventoryItems[i].value;
                 cachedSlots[i].canStackable = inventoryItems[i].canStackable;
-                // Item.itemCount is saved rather than the slot's stack count.
+                // Item.itemCount is saved; InventoryManager sets it to the slot's stack count.
                 cachedSlots[i].itemCount = inventoryItems[i].itemCount;
                 cachedSlots[i].additionalInfo = inventoryItems[i].additionalInfo;
                 cachedSlots[i].isUsable = inventoryItems[i].isUsable;
