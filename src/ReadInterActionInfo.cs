@@ -72,12 +72,13 @@ public class ReadİnterActionInfo : MonoBehaviour // Redgate die objelerin okuna
     private void OnTriggerEnter(Collider other) // Browner girdii ve oktunabilir klnm nesneleri arlata tespit eder
     {
         // ReadableInfo scriptini kontrol edilir
-        currentInfo = other.GetComponent<IReadableInfo>(); // Nesnenin ieriindeki Gettitel ve Getdescription atanmlarn readerinteraxctiondaki ile eitleme edicek
+        IReadableInfo info = other.GetComponent<IReadableInfo>(); // Nesnenin ieriindeki Gettitel ve Getdescription atanmlarn readerinteraxctiondaki ile eitleme edicek
 
-        if (currentInfo != null)
+        if (info != null)
         {
             // Readable info eklenmier ise isNearSmethingi true atayacak
 
+            currentInfo = info;
             isNearSomething = true;
             Debug.Log("ontrigger enter work");
         }

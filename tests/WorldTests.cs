@@ -199,6 +199,11 @@ public class WorldTests
         host.Expect("show ReadInfoTitle", "Stone Tablet");
         host.Expect("show ReadInfoDescription", "paradox");
         host.Run("release C");
+        host.Run("send Hero OnOptionSelected \"Sword\"");
+        host.Run("press 3"); // the drawn sword's trigger, which has no readable, touches the hero
+        host.Run("hold C");
+        Assert.True(canvas.activeSelf);
+        host.Run("release C");
 
         var tooltip = Engine.Find("TooltipPanel");
         host.Run("point RoseBush");
