@@ -6,7 +6,7 @@ public class STInteractionWithGoat : MonoBehaviour
     public KeyCode interactionStKey = KeyCode.C;
     public GameObject stpatrickPanelManager;
     public bool isInteractingSt = false;
-    private float cancelInteractionDistance = 5f;
+    private float cancelInteractionDistance = 10f;
     private const float interactionDistance = 10f;
     public GameObject interactionEffectPrefab; // 효과 프리팹
     private GameObject player;
@@ -15,6 +15,7 @@ public class STInteractionWithGoat : MonoBehaviour
     
     // 오브젝트 풀링용 (효과를 미리 생성해 두고 재사용)
     private GameObject[] _effectPool;
+    private Coroutine[] _effectTimers;
     private int _poolSize = 5; // 필요 시 조정
     private int _currentEffectIndex = 0;
     
@@ -35,6 +36,7 @@ public class STInteractionWithGoat : MonoBehaviour
         
         // 효과 풀링 초기화
         _effectPool = new GameObject[_poolSize];
+        _effectTimers = new Coroutine[_poolSize];
         for (int i = 0; i < _poolSize; i++)
         {
             // Every slot is filled up front, so interactionEffectPrefab must be assigned before
@@ -139,7 +141,10 @@ public class STInteractionWithGoat : MonoBehaviour
             effect.transform.position = patricObject.transform.position;
             effect.SetActive(true);
             
-            StartCoroutine(DisableEffectAfterSeconds(effect, 3f));
+            // A reused slot's earlier timer is stopped, so the effect gets its full 3 seconds.
+            if (_effectTimers[_currentEffectIndex] != null)
+                StopCoroutine(_effectTimers[_currentEffectIndex]);
+            _effectTimers[_currentEffectIndex] = StartCoroutine(DisableEffectAfterSeconds(effect, 3f));
             // This wraps the index, for example 4 becomes (4+1) % 5 = 0.
             _currentEffectIndex = (_currentEffectIndex + 1) % _poolSize;
         }
@@ -148,7 +153,6 @@ public class STInteractionWithGoat : MonoBehaviour
     private IEnumerator DisableEffectAfterSeconds(GameObject effect, float seconds)
     {
         yield return new WaitForSeconds(seconds);
-        // If the slot was reused meanwhile, this earlier coroutine hides the newer effect early.
         effect.SetActive(false); // Destroy 대신 비활성화
     }
     

@@ -158,19 +158,21 @@ public class WorldTests
         Assert.True(panel.activeSelf);
         host.Run("hold W");
         host.Run("hold A");
-        host.Expect("wait 1", "[Sound] GoatPanelCancel");
+        host.Run("wait 1");
+        Assert.True(panel.activeSelf); // over 5 away, still within 10
+        host.Expect("wait 2.5", "[Sound] GoatPanelCancel");
         host.Run("release W");
         host.Run("release A");
         Assert.False(panel.activeSelf);
     }
 
     [Fact]
-    public void GoatRule_OpensWithin10_StaysWithin5()
+    public void GoatRule_OpensWithin10_StaysWithin10()
     {
         var host = TestHost.Start("GoatScene");
         var goat = GoatScene.Goat;
         var panel = Engine.Find("StPatrickPanel");
-        foreach (var (distance, sound, open) in new[] { (10.5f, false, false), (7f, true, false), (4f, true, true) })
+        foreach (var (distance, sound, open) in new[] { (10.5f, false, false), (7f, true, true), (10.5f, false, false), (4f, true, true) })
         {
             Place(host, 11 - distance, -11);
             var lines = host.Do("press C");
