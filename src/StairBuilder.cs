@@ -28,6 +28,7 @@ public class StairBuilder : MonoBehaviour
     private List<Quaternion> originalRotations = new List<Quaternion>();
 
     private bool isBuilding = false;
+    private bool isPlayerInside = false;
 
     void Awake()
     {
@@ -53,14 +54,25 @@ public class StairBuilder : MonoBehaviour
         }
     }
 
-    void OnTriggerStay(Collider other)
+    void Update()
     {
+        // The key is read every frame here, since the trigger callbacks run only on physics steps.
         // isBuilding stays true for the whole build, spin, fall and reset cycle, so a press during
         // it is ignored.
-        if (other.CompareTag("Player") && !isBuilding && isReady && Input.GetKeyDown(KeyCode.C))
+        if (isPlayerInside && !isBuilding && isReady && Input.GetKeyDown(KeyCode.C))
         {
             StartCoroutine(BuildStairs());
         }
+    }
+
+    void OnTriggerStay(Collider other)
+    {
+        if (other.CompareTag("Player")) isPlayerInside = true;
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.CompareTag("Player")) isPlayerInside = false;
     }
 
     IEnumerator BuildStairs()
@@ -71,6 +83,7 @@ public class StairBuilder : MonoBehaviour
         for (int i = 0; i < steps.Count; i++)
         {
             GameObject step = steps[i];
+            DOTween.Kill(step.transform); // a return tween of the last reset must not hide this step
             step.SetActive(true);
 
             Vector3 startPos = startPoint.position;
@@ -85,10 +98,9 @@ public class StairBuilder : MonoBehaviour
             seq.Join(step.transform.DOMove(endPos, 1.6f).SetEase(Ease.OutCubic));
             seq.Join(step.transform.DORotate(originalRotations[i].eulerAngles + new Vector3(0, 360, 0), 0.6f, RotateMode.FastBeyond360).SetEase(Ease.OutCubic));
 
-            // The whirlwind starts as the last step begins, so that step's build tweens may still
-            // be running.
+            // The whirlwind starts when the last step's build tweens end, the last of all to end.
             if (i == steps.Count - 1)
-                StartCoroutine(StartWhirlwind());
+                seq.OnComplete(() => StartCoroutine(StartWhirlwind()));
 
             yield return new WaitForSeconds(buildDelay);
         }
@@ -99,7 +111,7 @@ public class StairBuilder : MonoBehaviour
         foreach (var step in steps)
         {
             // SetLoops(-1) never finishes on its own. Only the Kill below stops it.
-            step.transform.DORotate(step.transform.eulerAngles + new Vector3(0, 360, 0), rotateDuration, RotateMode.WorldAxisAdd)
+            step.transform.DORotate(new Vector3(0, 360, 0), rotateDuration, RotateMode.WorldAxisAdd)
                 .SetLoops(-1).SetEase(Ease.Linear);
         }
 

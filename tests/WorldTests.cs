@@ -216,13 +216,6 @@ public class WorldTests
         Assert.False(tooltip.activeSelf);
     }
 
-    // StairBuilder reads GetKeyDown in OnTriggerStay: a frame without a fixed step (1 in 6 at 60 fps) misses it.
-    static void PressC(Host host, Transform firstStep)
-    {
-        host.Run("press C");
-        if (!firstStep.gameObject.activeSelf) host.Run("press C");
-    }
-
     [Fact]
     public void Job27_Stairs_CBuildsSpiral_SpinFallReturnReady()
     {
@@ -230,7 +223,8 @@ public class WorldTests
         var steps = Engine.Find("StairBuilder").GetComponentsInChildren<Transform>(true).Where(t => t.name == "StairStep(Clone)").ToList();
         Assert.Equal(30, steps.Count);
         host.Hold("W D LeftShift", 4f);
-        PressC(host, steps[0]);
+        while (Time.frameCount % 6 != 0) host.Run("wait 0.0167"); // the press lands on a frame without a physics step (one in six)
+        host.Run("press C");
         host.Run("wait 0.9");
         int built = steps.Count(s => s.gameObject.activeSelf);
         Assert.InRange(built, 5, 15); // one by one
@@ -240,13 +234,13 @@ public class WorldTests
         float yaw = steps[0].eulerAngles.y;
         host.Run("wait 1");
         Assert.NotEqual(yaw, steps[0].eulerAngles.y, 1); // spinning
-        host.Run("wait 7");
+        host.Run("wait 8.6");
         Assert.All(steps, s => Assert.NotNull(s.GetComponent<Rigidbody>()));
         Assert.True(steps[29].position.y < 50f);
         host.Run("wait 4.5");
         Assert.All(steps, s => Assert.False(s.gameObject.activeSelf));
         Assert.True(Vector3.Distance(new Vector3(15, 0, 15), steps[29].position) < 0.01f);
-        PressC(host, steps[0]);
+        host.Run("press C");
         host.Run("wait 0.3");
         Assert.True(steps[0].gameObject.activeSelf); // ready again
     }
