@@ -71,7 +71,7 @@ public class DressingTests
         host.Expect("screen", "[GUI] FPS: 60.0", "[GUI] GC Alloc: ", "[GUI] Mono Used: ");
         Assert.DoesNotContain(host.Do("wait 0.2"), l => l.Contains("[GC Alloc]"));
         host.Run("ui GCTrackerOnButton");
-        host.Expect("wait 0.2", "[GC Alloc] ", " byte GC oluşturdu.");
+        host.Expect("wait 0.2", "[GC Alloc] ", " son görüldüğünden beri tüm heap ", " byte büyüdü."); // the whole heap's growth, not one script's
         host.Run("ui GCTrackerOffButton");
         Assert.DoesNotContain(host.Do("wait 0.2"), l => l.Contains("[GC Alloc]"));
     }
