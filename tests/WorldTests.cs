@@ -162,19 +162,21 @@ public class WorldTests
         Assert.True(panel.activeSelf);
         host.Run("hold W");
         host.Run("hold A");
-        host.Expect("wait 1", "[Sound] GoatPanelCancel");
+        host.Run("wait 1");
+        Assert.True(panel.activeSelf); // over 5 away, still within 10
+        host.Expect("wait 2.5", "[Sound] GoatPanelCancel");
         host.Run("release W");
         host.Run("release A");
         Assert.False(panel.activeSelf);
     }
 
     [Fact]
-    public void GoatRule_OpensWithin10_StaysWithin5()
+    public void GoatRule_OpensWithin10_StaysWithin10()
     {
         var host = TestHost.Start("GoatScene");
         var goat = GoatScene.Goat;
         var panel = Engine.Find("StPatrickPanel");
-        foreach (var (distance, sound, open) in new[] { (10.5f, false, false), (7f, true, false), (4f, true, true) })
+        foreach (var (distance, sound, open) in new[] { (10.5f, false, false), (7f, true, true), (10.5f, false, false), (4f, true, true) })
         {
             Place(host, 11 - distance, -11);
             var lines = host.Do("press C");
@@ -203,6 +205,11 @@ public class WorldTests
         host.Expect("show ReadInfoTitle", "Stone Tablet");
         host.Expect("show ReadInfoDescription", "paradox");
         host.Run("release C");
+        host.Run("send Hero OnOptionSelected \"Sword\"");
+        host.Run("press 3"); // the drawn sword's trigger, which has no readable, touches the hero
+        host.Run("hold C");
+        Assert.True(canvas.activeSelf);
+        host.Run("release C");
 
         var tooltip = Engine.Find("TooltipPanel");
         host.Run("point RoseBush");
@@ -213,13 +220,6 @@ public class WorldTests
         Assert.False(tooltip.activeSelf);
     }
 
-    // StairBuilder reads GetKeyDown in OnTriggerStay: a frame without a fixed step (1 in 6 at 60 fps) misses it.
-    static void PressC(Host host, Transform firstStep)
-    {
-        host.Run("press C");
-        if (!firstStep.gameObject.activeSelf) host.Run("press C");
-    }
-
     [Fact]
     public void Job27_Stairs_CBuildsSpiral_SpinFallReturnReady()
     {
@@ -227,7 +227,8 @@ public class WorldTests
         var steps = Engine.Find("StairBuilder").GetComponentsInChildren<Transform>(true).Where(t => t.name == "StairStep(Clone)").ToList();
         Assert.Equal(30, steps.Count);
         host.Hold("W D LeftShift", 4f);
-        PressC(host, steps[0]);
+        while (Time.frameCount % 6 != 0) host.Run("wait 0.0167"); // the press lands on a frame without a physics step (one in six)
+        host.Run("press C");
         host.Run("wait 0.9");
         int built = steps.Count(s => s.gameObject.activeSelf);
         Assert.InRange(built, 5, 15); // one by one
@@ -237,13 +238,13 @@ public class WorldTests
         float yaw = steps[0].eulerAngles.y;
         host.Run("wait 1");
         Assert.NotEqual(yaw, steps[0].eulerAngles.y, 1); // spinning
-        host.Run("wait 7");
+        host.Run("wait 8.6");
         Assert.All(steps, s => Assert.NotNull(s.GetComponent<Rigidbody>()));
         Assert.True(steps[29].position.y < 50f);
         host.Run("wait 4.5");
         Assert.All(steps, s => Assert.False(s.gameObject.activeSelf));
         Assert.True(Vector3.Distance(new Vector3(15, 0, 15), steps[29].position) < 0.01f);
-        PressC(host, steps[0]);
+        host.Run("press C");
         host.Run("wait 0.3");
         Assert.True(steps[0].gameObject.activeSelf); // ready again
     }
