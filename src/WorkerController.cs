@@ -66,7 +66,7 @@ public class WorkerController : MonoBehaviour
         // pauses.
         if (workerHammer != null && !workerHammer.IsBuilding)
         {
-            if (Input.GetMouseButtonDown(0))
+            if (Input.GetMouseButtonDown(0) && !EventSystem.current.IsPointerOverGameObject())
             {
                 SelectWorker();
             }
@@ -145,7 +145,7 @@ public class WorkerController : MonoBehaviour
             }
         }
 
-        // Every left-click that misses this worker deselects it.
+        // Every left-click off the UI that misses this worker deselects it.
         IsSelected = false;
         SetFireAbility(true);
     }
