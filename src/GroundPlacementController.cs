@@ -21,8 +21,8 @@ public class GroundPlacementController : MonoBehaviour
 
     void Awake()
     {
-        // One preview is made for each prefab at startup; its root collider is removed so mouse
-        // raycasts do not hit the preview itself.
+        // One preview is made for each prefab at startup; its colliders, its children's too, are
+        // removed so mouse raycasts do not hit the preview itself.
         foreach (var prefab in placeableObjectPrefabs)
         {
             if (!previewPool.ContainsKey(prefab))
@@ -33,8 +33,7 @@ public class GroundPlacementController : MonoBehaviour
             GameObject preview = Instantiate(prefab);
             preview.SetActive(false);
 
-            Collider col = preview.GetComponent<Collider>();
-            if (col != null)
+            foreach (Collider col in preview.GetComponentsInChildren<Collider>(true))
                 Destroy(col); // Önizlemede çarpışma engeli olmasın
 
             previewPool[prefab].Enqueue(preview);
