@@ -154,13 +154,13 @@ public class MiningScript : MonoBehaviour
         if (goldCreatedCount % 2 == 0)
         {
             // Even counts step along +x and odd counts along -z. With spacing 3: count 0 gives
-            // x+0, 1 gives z-0, 2 gives x+3, 3 gives z-3, 4 gives x+6. The first two land on the
+            // x+0, 1 gives z-3, 2 gives x+3, 3 gives z-6, 4 gives x+6. Only the first lands on the
             // spawn point.
             spawnPosition.x += goldSpacing * (goldCreatedCount / 2);
         }
         else
         {
-            spawnPosition.z -= goldSpacing * ((goldCreatedCount - 1) / 2);
+            spawnPosition.z -= goldSpacing * ((goldCreatedCount + 1) / 2);
         }
 
 

@@ -181,7 +181,7 @@ public class WorkerTests
         for (int i = 0; i < 6; i++) Near(new Vector3(i, 0, 0), new Vector3(sacks[i].x, 0, sacks[i].z));
         // Gold: even counts step +x, odd counts -z, 3 apart.
         var gold = Offsets("GoldItem", mine.spawnPointGold).Select(v => new Vector3(v.x, 0, v.z)).ToArray();
-        var expected = new[] { 0, 0, 3, -3, 6, -6, 9 };
+        var expected = new[] { 0, -3, 3, -6, 6, -9, 9 };
         for (int i = 0; i < 7; i++) Near(i % 2 == 0 ? new Vector3(expected[i], 0, 0) : new Vector3(0, 0, expected[i]), gold[i]);
     }
 
