@@ -27,7 +27,7 @@ public class FarmScript : MonoBehaviour
     private Canvas canvasFarmOlric;
     private bool canvasActive;
     public AudioClip deleteButtonSound;
-    public bool FarmWorking = false;
+    public bool FarmWorking = true;
 
     private void Start()
     {

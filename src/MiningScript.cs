@@ -30,7 +30,7 @@ public class MiningScript : MonoBehaviour
     private Canvas canvasGoldOlric;      // Canvas Bileeni
     private bool canvasActive = false;
 
-    public bool MiningWorking = false;
+    public bool MiningWorking = true;
 
     // Halihazrdaki MiningScriptteki SackItem tanm
     public Item SackItem { get; private set; }

@@ -192,6 +192,7 @@ public class WorkerTests
         var farm = Built(h, 0, 12, 11).GetComponentInChildren<FarmScript>();
         var gather = Built(h, 1, 8, 20).GetComponent<GatheringScript>();
         var mine = Built(h, 2, 20, 12).GetComponent<MiningScript>();
+        h.Run("wait 170"); // the first runs end
         var cases = new (string building, string take, string item, int each, System.Func<bool> working)[]
         {
             ("Farm", "FarmTakeButton", "Sack", 5, () => farm.FarmWorking),
