@@ -138,7 +138,8 @@ public class FarmScript : MonoBehaviour
 
     /// <summary>
     /// Places the next plot at column currentCol and row currentRow, with each step farmSpacing
-    /// apart on world X and Z; with spacing 1 and cols 5, the seventh plot goes at (+1, +1).
+    /// apart along the spawn point's right and forward; with spacing 1 and cols 5, the seventh
+    /// plot goes at (+1, +1).
     /// </summary>
     private void SpawnFarmItem()
     {
@@ -146,8 +147,8 @@ public class FarmScript : MonoBehaviour
 
         Quaternion spawnRotation = transform.rotation;
         Vector3 spawnPosition = spawnPointFarm.position;
-        spawnPosition.x = spawnPointFarm.position.x + (currentCol * farmSpacing);
-        spawnPosition.z = spawnPointFarm.position.z + (currentRow * farmSpacing);
+        spawnPosition += spawnPointFarm.right * (currentCol * farmSpacing);
+        spawnPosition += spawnPointFarm.forward * (currentRow * farmSpacing);
         RaycastHit hit;
         // Casting down from height 100 puts the plot on the ground surface; if nothing is hit, the
         // spawn point's own height is kept.
