@@ -47,6 +47,11 @@ public class WorkerTests
         h.Expect("click", "[Sound] WorkerSelect");
         Assert.True(worker.IsSelected);
         Assert.True(GoatScene.WorkerPanel.activeSelf);
+        h.Run("mouse 960 100");
+        h.Run("ui BuildFarmButton"); // a click on its panel keeps it selected
+        h.Run("press Escape");
+        Assert.True(worker.IsSelected);
+        h.Run("point Worker");
         h.Expect("click 1", "[Sound] WorkerInvalidMove");
         Aim(h, 11, 6);
         h.Run("click 1");
@@ -176,7 +181,7 @@ public class WorkerTests
         for (int i = 0; i < 6; i++) Near(new Vector3(i, 0, 0), new Vector3(sacks[i].x, 0, sacks[i].z));
         // Gold: even counts step +x, odd counts -z, 3 apart.
         var gold = Offsets("GoldItem", mine.spawnPointGold).Select(v => new Vector3(v.x, 0, v.z)).ToArray();
-        var expected = new[] { 0, 0, 3, -3, 6, -6, 9 };
+        var expected = new[] { 0, -3, 3, -6, 6, -9, 9 };
         for (int i = 0; i < 7; i++) Near(i % 2 == 0 ? new Vector3(expected[i], 0, 0) : new Vector3(0, 0, expected[i]), gold[i]);
     }
 
@@ -187,6 +192,7 @@ public class WorkerTests
         var farm = Built(h, 0, 12, 11).GetComponentInChildren<FarmScript>();
         var gather = Built(h, 1, 8, 20).GetComponent<GatheringScript>();
         var mine = Built(h, 2, 20, 12).GetComponent<MiningScript>();
+        h.Run("wait 170"); // the first runs end
         var cases = new (string building, string take, string item, int each, System.Func<bool> working)[]
         {
             ("Farm", "FarmTakeButton", "Sack", 5, () => farm.FarmWorking),
