@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,18 +11,16 @@ public class ElectricMagicScript : MonoBehaviour
     public float damageAmount = 50f;
     public float damageInterval = 1f;
     /// <summary>
-    /// One flag is shared by all spiders. Any spider leaving stops every damage loop at its next
-    /// check.
+    /// Each spider inside has its own damage loop, kept by its collider, so a spider leaving stops
+    /// only its own loop.
     /// </summary>
-    private bool isDamaging = false;
+    private Dictionary<Collider, Coroutine> damageLoops = new Dictionary<Collider, Coroutine>();
 
     private void OnTriggerEnter(Collider other)
     {
         if (other.CompareTag("Spider"))
         {
-            isDamaging = true;
-            // Each entry starts its own loop, so re-entering can stack loops on the same spider.
-            StartCoroutine(DamageOverTime(other.GetComponent<SpiderScript>()));
+            damageLoops[other] = StartCoroutine(DamageOverTime(other.GetComponent<SpiderScript>()));
         }
 
         if (other.CompareTag("PowerGemTrigger"))
@@ -39,18 +38,18 @@ public class ElectricMagicScript : MonoBehaviour
     {
         if (other.CompareTag("Spider"))
         {
-            isDamaging = false;
+            if (damageLoops.Remove(other, out Coroutine loop)) StopCoroutine(loop);
         }
     }
 
     private IEnumerator DamageOverTime(SpiderScript spider)
     {
-        while (isDamaging && spider != null)
+        while (spider != null)
         {
             // The wait comes before the damage, so the first hit lands one interval after entry.
             yield return new WaitForSeconds(damageInterval);
-            // Checked again after the wait, so a target that left meanwhile takes no further hit.
-            if (isDamaging && spider != null)
+            // Checked again after the wait, so a spider destroyed meanwhile takes no further hit.
+            if (spider != null)
                 spider.TakeDamageSpider(damageAmount);
         }
     }

@@ -12,19 +12,18 @@ public class FireFlameScript : MonoBehaviour
     public float damageInterval = 1f;
     
     /// <summary>
-    /// This single flag is shared by all targets, so one enemy leaving stops the damage loops of
-    /// every enemy still inside.
+    /// Each target inside has its own damage loop, kept by its collider, so one enemy leaving
+    /// stops only its own loop.
     /// </summary>
-    private bool isDamaging = false;
+    private Dictionary<Collider, Coroutine> damageLoops = new Dictionary<Collider, Coroutine>();
 
     private void OnTriggerEnter(Collider other)
     {
         if (other.CompareTag("Spider") || other.CompareTag("Enemy"))
         {
-           isDamaging = true;
            // With no SpiderScript on the collider the coroutine gets null and ends without doing
            // damage.
-           StartCoroutine(DamageOverTime(other.GetComponent<SpiderScript>()));
+           damageLoops[other] = StartCoroutine(DamageOverTime(other.GetComponent<SpiderScript>()));
         }
 
         if (other.CompareTag("DataGemTrigger"))            
@@ -53,7 +52,7 @@ public class FireFlameScript : MonoBehaviour
     {
         if (other.CompareTag("Spider") || other.CompareTag("Enemy"))
         {
-            isDamaging = false;
+            if (damageLoops.Remove(other, out Coroutine loop)) StopCoroutine(loop);
         }
     }
 
@@ -61,11 +60,11 @@ public class FireFlameScript : MonoBehaviour
     {
         // The first hit lands only after damageInterval, so a target that leaves sooner takes no
         // damage.
-        while (isDamaging == true && spider != null)
+        while (spider != null)
         {
             yield return new WaitForSeconds(damageInterval);
-            // Checked again after the wait, so a target that left meanwhile takes no further hit.
-            if (isDamaging == true && spider != null)
+            // Checked again after the wait, so a target destroyed meanwhile takes no further hit.
+            if (spider != null)
                 spider.TakeDamageSpider(fireDamage);
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class RainMagicScript : MonoBehaviour
@@ -6,16 +7,15 @@ public class RainMagicScript : MonoBehaviour
     public float damageAmount = 20f;         // Spiderlara veya dmanlara deen damage miktar
     public float damageInterval = 1f;        // Damage ne sklkta uygulanacak
 
-    private bool isDamaging = false;
+    private Dictionary<Collider, Coroutine> damageLoops = new Dictionary<Collider, Coroutine>();
 
     void OnTriggerEnter(Collider other)
     {
         // Spiderlara temasaa damage verecek
         if (other.CompareTag("Spider"))
         {
-            isDamaging = true;
             // If the spider has no SpiderScript, the loop ends at once because its check fails.
-            StartCoroutine(DamageOverTime(other.GetComponent<SpiderScript>()));
+            damageLoops[other] = StartCoroutine(DamageOverTime(other.GetComponent<SpiderScript>()));
         }
 
         // Browner Player yardmc olarak crdatlan alternatif bir namager nesne basit gle nedenlerinden dolay olutruldu
@@ -36,22 +36,22 @@ public class RainMagicScript : MonoBehaviour
     {
         if (other.CompareTag("Spider"))
         {
-            isDamaging = false;
+            if (damageLoops.Remove(other, out Coroutine loop)) StopCoroutine(loop);
         }
     }
 
     /// <summary>
-    /// Deals damageAmount every damageInterval seconds while isDamaging holds and the spider
-    /// exists. By default that is 20 per second.
+    /// Deals damageAmount every damageInterval seconds while the spider stays inside (its exit
+    /// stops this loop) and exists. By default that is 20 per second.
     /// </summary>
     IEnumerator DamageOverTime(SpiderScript spider)
     {
         // Sreklik belirlenen aralklarla hedefe damage verecek
-        while (isDamaging && spider != null)
+        while (spider != null)
         {
             yield return new WaitForSeconds(damageInterval);
-            // Checked again after the wait, so a target that left meanwhile takes no further hit.
-            if (isDamaging && spider != null)
+            // Checked again after the wait, so a spider destroyed meanwhile takes no further hit.
+            if (spider != null)
                 spider.TakeDamageSpider(damageAmount); // Hedefe belirlene damage verilmesi
         }
     }

@@ -251,6 +251,28 @@ public class CombatTests
         host.Run("wait 3");
         SpiderScript.OnSpiderDamaged -= hurt;
         Assert.Equal(2, hits);
+
+        // Rain, electric, fire: each spider inside has its own loop.
+        foreach (var key in new[] { "R", "T", "E" })
+        {
+            host = WithStaff();
+            var (a, b) = (Spawn(new Vector3(-1, 0, 4)), Spawn(new Vector3(1, 0, 4)));
+            int aHits = 0, bHits = 0;
+            hurt = (p, d) => { if (p == a.transform.position) aHits++; else bHits++; };
+            void Move(float x, string wait) { a.transform.position = new Vector3(x, 0, 4); host.Run("wait " + wait); }
+            SpiderScript.OnSpiderDamaged += hurt;
+            host.Run("press " + key);
+            host.Run("wait 1.5");
+            Move(45, "1"); // a leaves before the first hit; b still takes it
+            Assert.Equal((0, 1), (aHits, bHits));
+            Move(-1, "0.1"); Move(45, "0.1"); Move(-1, "0.9"); // out and back in: one loop, not two
+            Assert.Equal(0, aHits);
+            host.Run("wait 0.6");
+            Assert.Equal(1, aHits);
+            Move(45, "3");
+            SpiderScript.OnSpiderDamaged -= hurt;
+            Assert.Equal(1, aHits);
+        }
     }
 
     [Fact]
