@@ -102,9 +102,10 @@ public class GunFireScript : MonoBehaviour
                 StartCoroutine(Reload());
             }
 
-            // Firing needs all four: not mid-shot, a click off the UI, ammo left and the cooldown
-            // passed. With timeBetweenShots 0.1, held fire gives at most ten shots a second.
-            if (readyToShoot && shouldFire && bulletLeft > 0 && Time.time >= shotCooldown)
+            // Firing needs all five: not mid-shot, not reloading, a click off the UI, ammo left and
+            // the cooldown passed. With timeBetweenShots 0.1, held fire gives at most ten shots a
+            // second.
+            if (readyToShoot && !reloading && shouldFire && bulletLeft > 0 && Time.time >= shotCooldown)
             {
                 // Mermi atış işlemi
                 Shoot();

@@ -198,6 +198,8 @@ public class CombatTests
         Assert.StartsWith("Bullet:0", ammo.text);
         host.Expect("wait 0.15", "Reload finished");
         Assert.StartsWith("Bullet:30", ammo.text);
+        host.Run("press F");
+        Assert.DoesNotContain(host.Hold("Mouse0", 0.25f), l => l.Contains("GunShot")); // none while reloading
 
         host.Run("point Worker");
         host.Run("click"); // the worker selected: no shots
