@@ -90,7 +90,7 @@ public class AudioManager : MonoBehaviour
         AudioSource audioSource = audioPool[currentIndex];
 
         // Overlap protection
-        if (preventOverlap && audioSource.isPlaying && audioSource.clip == clip)
+        if (preventOverlap && System.Array.Exists(audioPool, s => s.isPlaying && s.clip == clip))
         {
             return;
         }
@@ -102,8 +102,9 @@ public class AudioManager : MonoBehaviour
         switch (channel)
         {
             case AudioChannel.Gameplay:
-                // Gameplay sounds are played as 2D, so position is ignored; every other channel is
-                // fully 3D.
+            case AudioChannel.UI:
+                // Gameplay and UI sounds are played as 2D, so position is ignored; every other
+                // channel is fully 3D.
                 audioSource.spatialBlend = 0f;
                 break;
             default:
@@ -118,8 +119,7 @@ public class AudioManager : MonoBehaviour
 
     public void PlayUISound(AudioClip clip, float volume = 1f)
     {
-        // The UI channel is 3D at the world origin, so its volume drops with the listener's
-        // distance from there.
+        // The UI channel is 2D, so the sound is as loud wherever the listener is.
         PlaySound(clip, Vector3.zero, volume, AudioChannel.UI);
     }
 

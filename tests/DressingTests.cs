@@ -97,7 +97,7 @@ public class DressingTests
         host.Expect("send Hero PlayPotUseEffect", "[Sound] GreenPot");
         host.Expect("send Hero GainExperience 100", "[Sound] LevelUp");
         host.Expect("show AudioManager/AudioSource_0", "clip=\"GreenPot\"", "spatialBlend=0");
-        host.Expect("show AudioManager/AudioSource_1", "clip=\"LevelUp\"", "spatialBlend=1");
+        host.Expect("show AudioManager/AudioSource_1", "clip=\"LevelUp\"", "spatialBlend=0"); // a UI sound: 2D
     }
 
     static AudioSource[] Pool() =>
@@ -120,7 +120,7 @@ public class DressingTests
         am.PlaySound(am.levelUpSound, Vector3.one); // the ring wraps to source 0
         Assert.Equal(am.levelUpSound, pool[0].clip);
 
-        // The bite skips its turn while the source it lands on still plays a bite.
+        // The bite skips its turn while a source still plays a bite.
         Engine.Run(2.5f);
         for (int i = 1; i < 10; i++) am.PlaySound(am.teleportSound, Vector3.one);
         am.gameObject.SendMessage("HandleSpiderAttackSound", Vector3.zero); // source 0
@@ -130,7 +130,7 @@ public class DressingTests
         Engine.Run(0.9f);
         am.gameObject.SendMessage("HandleSpiderAttackSound", Vector3.zero);
         Assert.Equal(2, host.Lines.Count(l => l.StartsWith("[Sound] SpiderBite")));
-        Assert.True(pool[0].isPlaying && pool[0].clip == am.spiderBiteClip);
+        Assert.True(pool[0].isPlaying && pool[0].clip == am.spiderBiteClip && pool[0].spatialBlend == 1f);
     }
 
     [Fact]
