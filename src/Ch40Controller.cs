@@ -699,7 +699,7 @@ public class Ch40Controller : MonoBehaviour
                 currentHealth = Mathf.Clamp(currentHealth, 0, maxHealth);
                 if (healthText != null)
                 {
-                    healthText.text = "Health: " + maxHealth.ToString("F1") + " / " + currentHealth.ToString("F0");
+                    healthText.text = "Health: " + currentHealth.ToString("F0") + " / " + maxHealth.ToString("F1");
 
                 }
             }

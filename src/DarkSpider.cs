@@ -147,8 +147,8 @@ public class DarkSpider : MonoBehaviour
             Ch40Controller chController = player.GetComponent<Ch40Controller>();
             if (chController != null)
             {
-                // A fixed 10 experience is granted here.
-                int xpAmount = 10;
+                // The spider's expAmount is granted here.
+                int xpAmount = expAmount;
                 chController.GainExperience(xpAmount); // Grant experience to the player
             }
 

@@ -72,7 +72,7 @@ public class EffectManager : MonoBehaviour
         EffectPool.Instance.SpawnFromPool(
             poolKey,
             position,
-            rotation == default ? Quaternion.identity : rotation
+            rotation.Equals(default(Quaternion)) ? Quaternion.identity : rotation
         );
     }
 

@@ -288,7 +288,7 @@ public class MutantController : MonoBehaviour
         }
 
         // Göstergenin belirli bir süre sonra yok olmasını sağla
-        Destroy(damageIndicator, indicatorScript.lifetime);
+        Destroy(damageIndicator, indicatorScript != null ? indicatorScript.lifetime : 0f);
     }
     IEnumerator ResetTakingDamage()
     {
