@@ -27,7 +27,7 @@ public class GatheringScript : MonoBehaviour
     public GameObject canvasGatherObject;
     private Canvas canvasGatherOlric;
     private bool canvasActive;
-    public bool GatheringWorking = false;
+    public bool GatheringWorking = true;
     public AudioClip deleteButtonSound;
     
     public Item SackItem { get; private set; }

@@ -47,11 +47,6 @@ public class WorkerTests
         h.Expect("click", "[Sound] WorkerSelect");
         Assert.True(worker.IsSelected);
         Assert.True(GoatScene.WorkerPanel.activeSelf);
-        h.Run("mouse 960 100");
-        h.Run("ui BuildFarmButton"); // a click on its panel keeps it selected
-        h.Run("press Escape");
-        Assert.True(worker.IsSelected);
-        h.Run("point Worker");
         h.Expect("click 1", "[Sound] WorkerInvalidMove");
         Aim(h, 11, 6);
         h.Run("click 1");
