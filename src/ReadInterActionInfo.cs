@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Shows this readable's title and description on the canvas while C is held inside its trigger.
 /// </summary>
-public class ReadİnterActionInfo : MonoBehaviour // Redgate die objelerin okunabilirlik deeri atanm scripti
+public class ReadInterActionInfo : MonoBehaviour // Redgate die objelerin okunabilirlik deeri atanm scripti
 
 {
     public Canvas infoCanvas; // nesne veya tabelaya ait utunc kutusu

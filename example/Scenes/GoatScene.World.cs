@@ -189,7 +189,7 @@ public static partial class GoatScene
 
     static void WorldReadables()
     {
-        var reader = Hero.AddComponent<ReadİnterActionInfo>();
+        var reader = Hero.AddComponent<ReadInterActionInfo>();
         reader.infoCanvas = UiCanvas("ReadInfoCanvas");
         reader.titleText = UiTmp("ReadInfoTitle", reader.infoCanvas.gameObject);
         reader.descriptionText = UiTmp("ReadInfoDescription", reader.infoCanvas.gameObject);
