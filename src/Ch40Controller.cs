@@ -477,14 +477,14 @@ public class Ch40Controller : MonoBehaviour
 
             #region AlgSys
                 //Enimies attack & algilama sistemi
-                public void SetPlayer(Transform Ch40Controller)
+                public void SetPlayer(Transform playerTransform)
                 {
                     // Looks for a SpiderScript on this same object, not on the enemies.
-                    playerGoat = Ch40Controller;
+                    playerGoat = playerTransform;
                     SpiderScript spider = GetComponent<SpiderScript>();
                     if (spider != null)
                     {
-                        spider.SetPlayer(Ch40Controller);
+                        spider.SetPlayer(playerTransform);
                     }
                 }
             #endregion AlgSys

@@ -109,9 +109,9 @@ public class DarkSpider : MonoBehaviour
         Debug.Log("Spider Damage Taken: " + bulletDamages);
     }
 
-    public void SetPlayer(Transform ch40Controller)
+    public void SetPlayer(Transform playerTransform)
     {
-        player = ch40Controller;
+        player = playerTransform;
     }
 
     public void AttackSpider()

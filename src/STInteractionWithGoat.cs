@@ -92,12 +92,12 @@ public class STInteractionWithGoat : MonoBehaviour
         }
     }
 
-    private void ApproachInteractableWithTag(GameObject StinteractableObject)
+    private void ApproachInteractableWithTag(GameObject playerObject)
     {
-        if (StinteractableObject == null) return;
+        if (playerObject == null) return;
 
         // 근접 거리 체크
-        float distance = Vector3.Distance(transform.position, StinteractableObject.transform.position);
+        float distance = Vector3.Distance(transform.position, playerObject.transform.position);
         
         if (distance <= interactionDistance)
         {
@@ -106,11 +106,11 @@ public class STInteractionWithGoat : MonoBehaviour
                 stpatrickPanelManager.SetActive(true);
             }
             isInteractingSt = true;
-            PatricInteraction(StinteractableObject);
+            PatricInteraction(playerObject);
         }
     }
 
-    private void PatricInteraction(GameObject patricObject)
+    private void PatricInteraction(GameObject playerObject)
     {
         // 패널 매니저 체크
         StPatrickPanelManager panelManager = stpatrickPanelManager.GetComponent<StPatrickPanelManager>();
@@ -126,7 +126,7 @@ public class STInteractionWithGoat : MonoBehaviour
         {
             AudioManager.Instance.PlaySound(
                 AudioManager.Instance.interactionSound,
-                patricObject.transform.position, 
+                playerObject.transform.position, 
                 1f,   
                 AudioChannel.PatrickExclusive,  // 같은 채널
                 false);       // 중복 재생X
@@ -138,7 +138,7 @@ public class STInteractionWithGoat : MonoBehaviour
             // Slots are reused in order. A sixth press within 3 seconds takes a slot whose effect
             // is still showing and moves it.
             GameObject effect = _effectPool[_currentEffectIndex];
-            effect.transform.position = patricObject.transform.position;
+            effect.transform.position = playerObject.transform.position;
             effect.SetActive(true);
             
             // A reused slot's earlier timer is stopped, so the effect gets its full 3 seconds.

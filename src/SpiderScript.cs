@@ -93,11 +93,11 @@ public class SpiderScript : MonoBehaviour
         }
     }
 
-    public void OnSpawn(Vector3 spawnPos, Transform p, SpiderSystem sys)
+    public void OnSpawn(Vector3 spawnPos, Transform playerTransform, SpiderSystem sys)
     {
         system = sys;
 
-        SetPlayer(p);
+        SetPlayer(playerTransform);
 
         // GetComponent'lar guard'lı zaten, sadece null ise çağır
         if (agent == null)
@@ -167,9 +167,9 @@ public class SpiderScript : MonoBehaviour
         animator.ResetTrigger(AttackTriggerHash);
     }
 
-    public void SetPlayer(Transform p)
+    public void SetPlayer(Transform playerTransform)
     {
-        player = p;
+        player = playerTransform;
         if (player != null)
             playerController = player.GetComponent<Ch40Controller>();
     }
