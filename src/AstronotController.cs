@@ -8,10 +8,10 @@ public class AstronotController : MonoBehaviour
 {
     public float speed = 3.0f;
     public float rotationSpeed = 360f;
-    Animator Newanimator;
+    Animator animator;
     void Awake()
     {
-        Newanimator = GetComponent<Animator>();
+        animator = GetComponent<Animator>();
     }
 
     void Update()
@@ -31,18 +31,18 @@ public class AstronotController : MonoBehaviour
             {
                 // isWalking is left as it was, so running can start with isWalking still set from
                 // earlier walking.
-                Newanimator.SetBool("isRun", true);
+                animator.SetBool("isRun", true);
             }
             else
             {
-                Newanimator.SetBool("isRun", false);
-                Newanimator.SetBool("isWalking", true); // Tuşa aktif olarak basıyorsak Walk animasyonu!
+                animator.SetBool("isRun", false);
+                animator.SetBool("isWalking", true); // Tuşa aktif olarak basıyorsak Walk animasyonu!
             }
         }
         else
         {
-            Newanimator.SetBool("isWalking", false);
-            Newanimator.SetBool("isRun", false);
+            animator.SetBool("isWalking", false);
+            animator.SetBool("isRun", false);
         }
     }
 }

@@ -273,9 +273,9 @@ public class Ch40SkillScript : MonoBehaviour
 
     public void OnElectricAnimationEvent()
     {
-        GameObject fireEffectObject = Instantiate(electricEffectPrefab, pointElectricTransform.position, pointElectricTransform.rotation);
-        fireEffectObject.transform.parent = pointElectricTransform;
-        Destroy(fireEffectObject, durationOfElectricEffect);
+        GameObject electricEffectObject = Instantiate(electricEffectPrefab, pointElectricTransform.position, pointElectricTransform.rotation);
+        electricEffectObject.transform.parent = pointElectricTransform;
+        Destroy(electricEffectObject, durationOfElectricEffect);
 
         audioSource.PlayOneShot(electricSoundClip);
     }

@@ -99,14 +99,14 @@ public class DarkSpider : MonoBehaviour
     /// <summary>
     /// Health can go below zero. Further hits after death only call DieSpider again.
     /// </summary>
-    public void TakeDamageSpider(float bulletDamages)
+    public void TakeDamageSpider(float damage)
     {
-        currentSpiderCan -= bulletDamages;
+        currentSpiderCan -= damage;
         if (currentSpiderCan <= 0)
         {
             DieSpider();
         }
-        Debug.Log("Spider Damage Taken: " + bulletDamages);
+        Debug.Log("Spider Damage Taken: " + damage);
     }
 
     public void SetPlayer(Transform playerTransform)

@@ -28,7 +28,7 @@ public class GunFireScript : MonoBehaviour
 
     public BulletScriptable bulletScriptable;
     GameObject currentBulletPrefab;
-    private float bulletDamages = 20f;
+    private float bulletDamage = 20f;
     public TextMeshProUGUI mermiText;
     float shotCooldown = 0f;
 
@@ -114,7 +114,7 @@ public class GunFireScript : MonoBehaviour
         }
 
         // Mermi sayısını, hasar gibi bilgileri UI'ye yazdırma
-        mermiText.text = "Bullet:" + bulletLeft + "\n" + "Damage:" + bulletDamages;
+        mermiText.text = "Bullet:" + bulletLeft + "\n" + "Damage:" + bulletDamage;
     }
 
     // Ateş etme fonksiyonu
@@ -201,7 +201,7 @@ public class GunFireScript : MonoBehaviour
             // bulletFireRates must be at least as long as bulletPrefabs, or a valid level throws
             // here.
             timeBetweenShots = bulletScriptable.bulletFireRates[currentLevel - 2];
-            bulletDamages = bulletScriptable.bulletDamages[currentLevel - 2];
+            bulletDamage = bulletScriptable.bulletDamages[currentLevel - 2];
 
             Debug.Log("ChangeBulletPrefab called with level: " + currentLevel);
             Debug.Log("currentBulletPrefab: " + currentBulletPrefab);
