@@ -137,22 +137,22 @@ public class GatheringScript : MonoBehaviour
         {
             if (!GatheringWorking)
             {
-                Item sackItem = null;
+                Item goldItem = null;
                 foreach (var slotData in inventory.slotDataList)
                 {
                     if (slotData.item != null && slotData.item.itemName == "Gold")
                     {
-                        sackItem = slotData.item;
+                        goldItem = slotData.item;
                         break;
                     }
                 }
 
-                if (sackItem != null)
+                if (goldItem != null)
                 {
                     // Each restart costs exactly one Gold item.
                     int useCount = 1;
 
-                    if (inventory.UseItemSC(sackItem, useCount))
+                    if (inventory.UseItemSC(goldItem, useCount))
                     {
                         sackCreatedCount = 0;
                         GatheringWorking = true;
@@ -195,10 +195,10 @@ public class GatheringScript : MonoBehaviour
         {
             animatorVillagerGathering.SetBool("isGathering", false);
         }
-        StopMiningSound(); // Ses çal
+        StopGatheringSound(); // Ses çal
     }
 
-    private void StopMiningSound()
+    private void StopGatheringSound()
     {
         if (stopGatheringSound != null)
         {

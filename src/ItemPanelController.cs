@@ -40,9 +40,9 @@ public class ItemPanelController : MonoBehaviour
             if (items != null && currentIndex < items.Length && items[currentIndex] != null)
             {
                 // Eşyayı Y ekseninde döndürme işlemi
-                float moveSpeed = Input.GetAxis("Mouse X") * rotationSpeed * Time.deltaTime;
+                float rotationAngle = Input.GetAxis("Mouse X") * rotationSpeed * Time.deltaTime;
                 // Dragging right gives a negative angle, which turns the model around world Y.
-                items[currentIndex].transform.Rotate(Vector3.up, -moveSpeed, Space.World);
+                items[currentIndex].transform.Rotate(Vector3.up, -rotationAngle, Space.World);
             }
         }
     }

@@ -178,9 +178,9 @@ public class KatanaScript : MonoBehaviour
     /// </summary>
     public void ClearSpawnedGoldItems()
     {
-        foreach (GameObject goldItem in spawnedSwordItems)
+        foreach (GameObject swordItem in spawnedSwordItems)
         {
-            Destroy(goldItem);  // Objeyi yok et
+            Destroy(swordItem);  // Objeyi yok et
         }
         spawnedSwordItems.Clear();  // Listeyi temizle
     }

@@ -22,10 +22,10 @@ public class LandsPanelController : MonoBehaviour
         Navigate(0);
     }
 
-    public void Navigate(int i)
+    public void Navigate(int direction)
     {
         // Adding Length lets Navigate(-1) wrap round from 0 to the last land.
-        currentIndex = (lands.Length + currentIndex + i) % lands.Length;
+        currentIndex = (lands.Length + currentIndex + direction) % lands.Length;
 
         titleText.text = lands[currentIndex].landName;
         descriptionText.text = lands[currentIndex].landStory;

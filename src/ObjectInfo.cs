@@ -31,13 +31,13 @@ public class ObjectInfo : MonoBehaviour, IReadableInfo
         if (item != null)
         {
             // Nesnenin ekran pozisyonunu al
-            Vector3 mouseScreenPosition = Camera.main.WorldToScreenPoint(transform.position);
+            Vector3 screenPosition = Camera.main.WorldToScreenPoint(transform.position);
 
             // additionalInfo teki bilgiyi karta gre dzenlemek iin kullanlacak field
             string tooltipMessage = item.additionalInfo;
 
             // Bilgileri tooltip'e g
-            TooltipUI.Instance.ShowTooltip(item.itemName, tooltipMessage, mouseScreenPosition);
+            TooltipUI.Instance.ShowTooltip(item.itemName, tooltipMessage, screenPosition);
         }
     }
 

@@ -68,7 +68,7 @@ public class STInteractionWithGoat : MonoBehaviour
         }
     }
     
-    private void PlayerCancelSound()
+    private void PlayCancelSound()
     {
         // This is played at the world origin, not at the goat or the player.
         if (AudioManager.Instance.stpatricPanelCancelSound != null)
@@ -164,7 +164,7 @@ public class STInteractionWithGoat : MonoBehaviour
         }
         isInteractingSt = false;
         // The cancel sound plays whether the interaction ends by Escape or by walking away.
-        PlayerCancelSound();
+        PlayCancelSound();
     }
 
     private void CheckDistanceToCurrentInteractable()
