@@ -335,8 +335,7 @@ public class Ch40Controller : MonoBehaviour
         float CalculateSwordAttackSpeed()
         {
             float attackSpeed = 0.5f;
-            float newSpeed = currentLevel * attackSpeed;
-            return newSpeed;
+            return currentLevel * attackSpeed;
         }
 
         #endregion Sword

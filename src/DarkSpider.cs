@@ -148,8 +148,7 @@ public class DarkSpider : MonoBehaviour
             if (chController != null)
             {
                 // The spider's expAmount is granted here.
-                int xpAmount = expAmount;
-                chController.GainExperience(xpAmount); // Grant experience to the player
+                chController.GainExperience(expAmount); // Grant experience to the player
             }
 
             // The 1 second delay leaves time for the death animation before the object is removed.

@@ -52,8 +52,7 @@ public class DoorControl : MonoBehaviour
     {
         // Lerp with t = turnSpeed × fixedDeltaTime eases toward the target. At the default 0.02s
         // step and a speed of 2, it covers 4% of the remaining angle each step.
-        Quaternion newRotation = Quaternion.Lerp(transform.rotation, targetRotation, turnSpeed * Time.fixedDeltaTime);
-        transform.rotation = newRotation;
+        transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, turnSpeed * Time.fixedDeltaTime);
     }
 
     private void SetDoorState(bool open)

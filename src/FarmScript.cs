@@ -282,11 +282,9 @@ public class FarmScript : MonoBehaviour
    /// </summary>
    public void DeleteObject()
    {
-      GameObject objectToDestroy = gameObject;
-
       if (workerHammer != null)
       {
-         workerHammer.DestroyBuiltObject(objectToDestroy);
+         workerHammer.DestroyBuiltObject(gameObject);
       }
       else
       {

@@ -216,11 +216,9 @@ public class GatheringScript : MonoBehaviour
     }
     public void DeleteObject()
    {
-      GameObject objectToDestroy = gameObject;
-
       if (workerHammer != null)
       {
-         workerHammer.DestroyBuiltObject(objectToDestroy);
+         workerHammer.DestroyBuiltObject(gameObject);
       }
       else
       {

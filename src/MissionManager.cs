@@ -127,8 +127,7 @@ public class MissionManager : MonoBehaviour
     private Mission CreateNewMission()
     {
         // Yeni görev oluşturmak için ScriptableObject kullanıyoruz
-        Mission newMission = ScriptableObject.CreateInstance<Mission>();
-        return newMission;
+        return ScriptableObject.CreateInstance<Mission>();
     }
 
 }

@@ -127,9 +127,7 @@ public class MutantController : MonoBehaviour
         Vector3 direction = (playerTransform.position - transform.position).normalized;
         // MoveTowards moves at most speed × deltaTime per frame and never past the player's
         // position, e.g. 6 × 0.02 = 0.12 units at sprint.
-        Vector3 newVelocity = Vector3.MoveTowards(transform.position, playerTransform.position, speed * Time.deltaTime);
-
-        transform.position = newVelocity;
+        transform.position = Vector3.MoveTowards(transform.position, playerTransform.position, speed * Time.deltaTime);
     }
 
     void RotateTowardsPlayer()
@@ -219,8 +217,7 @@ public class MutantController : MonoBehaviour
         {
             // Needs a Ch40Controller on the same object as playerTransform; GetComponent returns
             // null otherwise.
-            Ch40Controller ch40Controller = playerTransform.GetComponent<Ch40Controller>();
-            ch40Controller.TakeDamageCharacter(hookPunchDamage);
+            playerTransform.GetComponent<Ch40Controller>().TakeDamageCharacter(hookPunchDamage);
         }
     }
 
@@ -228,8 +225,7 @@ public class MutantController : MonoBehaviour
     {
         if (ShouldAttackPlayer())
         {
-            Ch40Controller ch40Controller = playerTransform.GetComponent<Ch40Controller>();
-            ch40Controller.TakeDamageCharacter(damageAmount);
+            playerTransform.GetComponent<Ch40Controller>().TakeDamageCharacter(damageAmount);
         }
     }
 
